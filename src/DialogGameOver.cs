@@ -1,0 +1,22 @@
+using System;
+
+/// <summary>
+/// isTimeout selects the quit layout. ACTION_RESTART is the only callback code.
+/// </summary>
+public class DialogGameOver : AbstractDialogData
+{
+    public const int ACTION_RESTART = 0;
+
+    public bool isTimeout = false;
+
+    public DialogGameOver(bool isTimeout, Action<int?> callbackAction = null)
+    {
+        this.isTimeout = isTimeout;
+        this.callbackAction = callbackAction;
+    }
+
+    public override void ShowDialog()
+    {
+        DialogGameOverPrefab.Instance.ShowDialog(this);
+    }
+}

@@ -1,0 +1,66 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+[Prefab(name = "Prefabs/DialogLevelCompleteReward", siblingIndex = 100)]
+public class DialogLevelCompleteRewardPrefab : BaseDialog<DialogLevelCompleteReward, DialogLevelCompleteRewardPrefab>
+{
+    public Button btnCancel;
+    public Button btnClaim;
+    public Text textTimeCountDown;
+
+    bool isCountDownCancel = true;
+
+    protected override void Init()
+    {
+        btnCancel.onClick.AddListener(OnCancel);
+        btnClaim.onClick.AddListener(OnClaim);
+
+        if (isCountDownCancel)
+        {
+            isCountDownCancel = false;
+            StartCoroutine(_CountDownCancel());
+        }
+    }
+
+    IEnumerator _CountDownCancel()
+    {
+        // Counts 5 down to 0, 6 s in all, then cancels as if dismissed.
+        for (int i = 5; i >= 0; i--)
+        {
+            textTimeCountDown.text = i.ToString();
+            yield return new WaitForSeconds(1);
+        }
+        textTimeCountDown.text = "";
+        OnCancel();
+    }
+
+    /// <summary>
+    /// The cancel button, the back key and the timeout all end here with ACTION_CANCEL. Destroying
+    /// the view stops the countdown.
+    /// </summary>
+    void OnCancel()
+    {
+        if (data.callbackAction != null)
+        {
+            data.callbackAction(DialogLevelCompleteReward.ACTION_CANCEL);
+        }
+        Close();
+    }
+
+    void OnClaim()
+    {
+        AdsManager.ShowRewardedVideo(ShowResult.Reward, delegate
+        {
+
+        });
+    }
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Menu))
+        {
+            OnCancel();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Marker for a level.
+/// </summary>
+public class Level : BaseBehaviour
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public abstract class MessageOut : MessageBase
+{
+
+    protected MessageOut()
+    {
+    }
+
+}
