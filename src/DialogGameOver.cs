@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// isTimeout selects the quit layout. ACTION_RESTART is the only callback code.
+/// isTimeout picks the headline (timeout or died). ACTION_RESTART is the only callback code; select
+/// level and the back key leave for level select without calling back.
 /// </summary>
 public class DialogGameOver : AbstractDialogData
 {

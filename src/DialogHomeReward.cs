@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// The view sends ACTION_CANCEL both on dismiss and on timeout.
+/// The view sends ACTION_CLAIM once the rewarded video grants the landed item, and ACTION_CANCEL on
+/// no thanks or the back key.
 /// </summary>
 public class DialogHomeReward : AbstractDialogData
 {

@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// Rows are built once, at show time, from FirebaseManager's user list.
+/// Rows come from the game server: each tab asks for a global and a local list, and each reply
+/// fills its own panel. Close and the back key report 1, not ACTION_CLOSE.
 /// </summary>
 public class DialogLeaderBoard : AbstractDialogData
 {

@@ -152,7 +152,7 @@ public class DialogLeaderBoardPrefab : BaseDialog<DialogLeaderBoard, DialogLeade
         }
     }
 
-    [Message(EMessage.SC_GET_LEADER_BOARD)]
+    [Message(MessageConst.SC_GET_LEADER_BOARD)]
     public void OnGetLeaderBoard(SCGetLeaderBoard sCGetLeaderBoard)
     {
         AppUtils.Log("OnGetLeaderBoard");

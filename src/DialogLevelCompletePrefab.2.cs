@@ -9,7 +9,7 @@ using I2.Loc;
 /// coins.
 /// </summary>
 [Prefab("Prefabs/DialogLevelComplete", 100)]
-public class DialogLevelCompletePrefab : BaseDialog<DialogLevelComplete, DialogLevelCompletePrefab>
+public partial class DialogLevelCompletePrefab : BaseDialog<DialogLevelComplete, DialogLevelCompletePrefab>
 {
     public Button btnRate;
     public Button btnLeaderboard;
@@ -42,6 +42,7 @@ public class DialogLevelCompletePrefab : BaseDialog<DialogLevelComplete, DialogL
         textScore.text = AppUtils.FormatNumber(0);
         textHighScore.text = AppUtils.FormatNumber(data.oldHighScore);
         textVideoRewardCoin.text = AppUtils.FormatNumber(rewardCoin);
+        ShowCollectedCoin();
         imgStar.sprite = spriteStars[0];
     }
 

@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// The view sends ACTION_CANCEL on dismiss, on the back key and on timeout.
+/// Claim, no thanks and the video (double coins) grant coins and send ACTION_CLAIM after 2.5 s; only
+/// the back key sends ACTION_CANCEL, with no coins.
 /// </summary>
 public class DialogLevelCompleteReward : AbstractDialogData
 {

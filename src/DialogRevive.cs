@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// The view reports ACTION_CANCEL on dismiss or timeout, and ACTION_REVIVE_COMPLETE from OK.
+/// The view reports ACTION_CANCEL on cancel, the back key, the 10 s timeout or a failed video, and
+/// ACTION_REVIVE_COMPLETE when the rewarded video started from OK completes.
 /// </summary>
 public class DialogRevive : AbstractDialogData
 {

@@ -5,9 +5,10 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Settings dialog toggling sound and music, with button sprites mirroring the stored state.
+/// Volume, language, rate us and more games are in DialogSettingPrefab.cs.
 /// </summary>
 [Prefab(name = "Prefabs/DialogSetting", siblingIndex = 100)]
-public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab>
+public partial class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab>
 {
     public Button btnClose;
     public Button btnSound;
@@ -18,6 +19,7 @@ public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab
         // Sprites are set on every show because the state may have changed since the last one.
         btnSound.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnSound() ? "Images/bt-sound-on" : "Images/bt-sound-off");
         btnMusic.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnMusic() ? "Images/bt-music-on" : "Images/bt-music-off");
+        PrepareVolumeAndLanguage();
     }
 
     protected override void Init()
@@ -37,6 +39,8 @@ public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab
             SoundManager.SetOnMusic(!SoundManager.IsOnMusic());
             btnMusic.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnMusic() ? "Images/bt-music-on" : "Images/bt-music-off");
         });
+
+        InitVolumeLanguageAndLinks();
     }
 
     /// <summary>

@@ -2,22 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
 
-[Prefab(name = "Prefabs/DialogSetting", siblingIndex = 100)]
-public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab>
+public partial class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab>
 {
-    public Button btnSound;
-    public Button btnMusic;
     public Button btnVolume;
     public Button btnLanguage;
     public Button btnRateUs;
     public Button btnMoreGame;
-    public Button btnClose;
-    public Transform toggleSoundCheckmark;
-    public Transform handSoundOn;
-    public Transform handSoundOff;
-    public Transform toggleMusicCheckmark;
-    public Transform handMusicOn;
-    public Transform handMusicOff;
     public Transform toggleVolumeCheckmark;
     public Transform handVolumeOn;
     public Transform handVolumeOff;
@@ -30,22 +20,10 @@ public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab
     /// <summary>
     /// Only the on state is applied here; when a setting is off, the prefab's own layout is left as
     /// it is.
+    /// Prepare in DialogSettingPrefab.2.cs calls it.
     /// </summary>
-    protected override void Prepare()
+    void PrepareVolumeAndLanguage()
     {
-        if (SoundManager.IsOnSound())
-        {
-            toggleSoundCheckmark.localPosition = posCheckmarkOn;
-            handSoundOn.gameObject.SetActive(true);
-            handSoundOff.gameObject.SetActive(false);
-        }
-
-        if (SoundManager.IsOnMusic())
-        {
-            toggleMusicCheckmark.localPosition = posCheckmarkOn;
-            handMusicOn.gameObject.SetActive(true);
-            handMusicOff.gameObject.SetActive(false);
-        }
         // Volume counts as on only when it equals exactly 1.
         if (AppUtils.GetVolume() == 1)
         {
@@ -56,24 +34,15 @@ public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab
         ChangeLanguageText(LocalizationManager.CurrentLanguage);
     }
 
-    protected override void Init()
+    /// <summary>
+    /// Wires the volume, language, rate-us and more-games buttons; Init in DialogSettingPrefab.2.cs calls it.
+    /// </summary>
+    void InitVolumeLanguageAndLinks()
     {
-        btnClose.onClick.AddListener(OnClose);
         btnRateUs.onClick.AddListener(OnRate);
         btnMoreGame.onClick.AddListener(OnMore);
         btnLanguage.onClick.AddListener(OnLanguage);
-        btnSound.onClick.AddListener(OnSoundClick);
-        btnMusic.onClick.AddListener(OnMusicClick);
         btnVolume.onClick.AddListener(OnVolumeClick);
-    }
-
-    void OnClose()
-    {
-        if (data.callbackAction != null)
-        {
-            data.callbackAction(DialogSetting.ACTION_CLOSE);
-        }
-        Close();
     }
 
     void OnRate()
@@ -85,46 +54,6 @@ public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab
     void OnMore()
     {
 
-    }
-
-    void OnSoundClick()
-    {
-        // The visuals switch to the opposite of the current state before the state is flipped, so
-        // this check reads the old value.
-        if (SoundManager.IsOnSound())
-        {
-            toggleSoundCheckmark.localPosition = new Vector3(-25, 0);
-            handSoundOn.gameObject.SetActive(false);
-            handSoundOff.gameObject.SetActive(true);
-        }
-        else
-        {
-            toggleSoundCheckmark.localPosition = posCheckmarkOn;
-            handSoundOn.gameObject.SetActive(true);
-            handSoundOff.gameObject.SetActive(false);
-        }
-
-        // SetOnSound also persists the new value.
-        SoundManager.SetOnSound(!SoundManager.IsOnSound());
-    }
-
-    void OnMusicClick()
-    {
-        if (SoundManager.IsOnMusic())
-        {
-            toggleMusicCheckmark.localPosition = new Vector3(-25, 0);
-            handMusicOn.gameObject.SetActive(false);
-            handMusicOff.gameObject.SetActive(true);
-        }
-        else
-        {
-            toggleMusicCheckmark.localPosition = posCheckmarkOn;
-            handMusicOn.gameObject.SetActive(true);
-            handMusicOff.gameObject.SetActive(false);
-        }
-
-        // Turning music back on restarts MUSIC_GAME inside SetOnMusic.
-        SoundManager.SetOnMusic(!SoundManager.IsOnMusic());
     }
 
     void OnVolumeClick()
@@ -176,14 +105,6 @@ public class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab
         else
         {
             textLanguage.text = "Tiếng Việt";
-        }
-    }
-
-    void Update()
-    {
-        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Menu))
-        {
-            OnClose();
         }
     }
 }

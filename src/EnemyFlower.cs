@@ -85,7 +85,7 @@ public class EnemyFlower : Enemy
     }
 
     #region event
-    [Event(GameEvent.GAME_PAUSE)]
+    [Event(EventConst.GAME_PAUSE)]
     public void EventGamePause(GamePauseEvent evt)
     {
         if (GameManager.game.state == GameState.PLAY)

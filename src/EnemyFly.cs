@@ -138,7 +138,7 @@ public class EnemyFly : Enemy
     }
 
     #region event
-    [Event(GameEvent.GAME_PAUSE)]
+    [Event(EventConst.GAME_PAUSE)]
     public void EventGamePause(GamePauseEvent evt)
     {
         if (GameManager.game.state == GameState.PLAY)

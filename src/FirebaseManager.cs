@@ -129,7 +129,7 @@ public class FirebaseManager
         {
             new Parameter("Complete", (long)complete)
         });
-        GAManager.LogVideoReward(GAManager.LogVideoRewardView.LEVEL_COMPLETE_REWARD);
+        GAManager.LogVideoReward(GAManager.LogVideoRewardView.HOME_REWARD);
     }
 
     public static void WatchVideoLevelCompleteReward(int complete)
@@ -142,7 +142,7 @@ public class FirebaseManager
         {
             new Parameter("Complete", (long)complete)
         });
-        GAManager.LogVideoReward(GAManager.LogVideoRewardView.HOME_REWARD);
+        GAManager.LogVideoReward(GAManager.LogVideoRewardView.LEVEL_COMPLETE_REWARD);
     }
 
     public static void WatchVideoRewardEndGame(int complete, bool gameover = false)

@@ -23,6 +23,6 @@ public abstract class MessageIn : MessageBase
 
     public void PushEventThis()
     {
-        EventManager.PushEvent(this.messageName, this);
+        EventManager.PushEvent(this.messageName, new object[] { this });
     }
 }

@@ -168,4 +168,12 @@ public class MoveControl : BaseBehaviour, IPointerDownHandler, IPointerUpHandler
             }
         }
     }
+
+    /// <summary>
+    /// The pointer in world space.
+    /// </summary>
+    private Vector3 GetTouchPos()
+    {
+        return Camera.main.ScreenToWorldPoint(Input.mousePosition);
+    }
 }

@@ -36,7 +36,7 @@ public class ShopItem : BaseBehaviour
         // The price label stays hidden; the button text shows the price instead.
         textPrice.gameObject.SetActive(false);
 
-        if (productType == ProductInfo.ProductType.COIN)
+        if (productType == ProductInfo.ProductType.BUY_COIN)
         {
             imgIcon1.sprite = spriteCoin;
             viewIcon1.SetActive(true);
@@ -192,7 +192,7 @@ public class ShopItem : BaseBehaviour
 
         btnBuy.onClick.AddListener(() =>
         {
-            if (productType == ProductInfo.ProductType.COIN)
+            if (productType == ProductInfo.ProductType.BUY_COIN)
             {
                 // Real-money products go through InAppManager; grants happen there, not here.
                 Singleton<InAppManager>.Instance.BuyProduct(productInfo);

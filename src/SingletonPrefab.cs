@@ -11,6 +11,16 @@ public class PrefabAttribute : Attribute
 {
     public string name;
     public int siblingIndex;
+
+    public PrefabAttribute()
+    {
+    }
+
+    public PrefabAttribute(string name, int siblingIndex)
+    {
+        this.name = name;
+        this.siblingIndex = siblingIndex;
+    }
 }
 
 /// <summary>

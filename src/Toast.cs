@@ -3,7 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// With fixTime 0 the toast hides after 5 s; otherwise it stays until Toast.Close.
+/// With fixTime 0 the toast hides after 0.1 s per character, kept between 2 and 5 s; otherwise it
+/// hides after fixTime seconds, or earlier on Toast.Close.
 /// </summary>
 public class Toast : AbstractDialogData
 {
@@ -22,7 +23,7 @@ public class Toast : AbstractDialogData
     }
 
     /// <summary>
-    /// Hides the shared toast view, creating the view first if none exists.
+    /// Closes (destroys) the shared toast view, creating the view first if none exists.
     /// </summary>
     public static void Close()
     {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Toast dialog; reshowing cancels the earlier hide timer so new text gets its full time.
 /// </summary>
-[Prefab(name = "Prefabs/Toast", siblingIndex = 100)]
+[Prefab(name = "Prefabs/Toast", siblingIndex = 200)]
 public class ToastPrefab : BaseDialog<Toast, ToastPrefab>
 {
     public Text textContent;

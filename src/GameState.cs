@@ -1,0 +1,8 @@
+public enum GameState
+{
+    READY,
+    PLAY,
+    PAUSE,
+    WIN,
+    GAME_OVER
+}

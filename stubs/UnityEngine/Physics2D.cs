@@ -1,0 +1,29 @@
+// Stand-in for Unity: 2D colliders (axis-aligned boxes; trigger messages are sent by Loop)
+using System;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        static int nextId;
+        [NonSerialized] internal readonly int id = ++nextId;
+        public bool isTrigger;
+        public Vector2 offset;
+        public bool usedByEffector;
+        public virtual Bounds bounds => new Bounds(transform.position + (Vector3)Vector2.Scale(offset, transform.lossyScale), Vector3.zero);
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                Vector3 c = transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0);
+                return new Bounds(new Vector3(c.x, c.y, 0), new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
+            }
+        }
+    }
+}
