@@ -16,6 +16,12 @@ public static class Host
     {
         if (booted) return;
         booted = true;
+        // The game's fixed server address is never called: unset, the setting points at the server stand-in here.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:8558");
+        // The project's layer collision matrix: bullets don't touch the player or the camera's view.
+        Physics2D.IgnoreLayerCollision(Scenes.BulletLayer, Scenes.PlayerLayer);
+        Physics2D.IgnoreLayerCollision(Scenes.BulletLayer, Scenes.CameraLayer);
         SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
         SceneManager.LoadSceneAsync("SPLASH");
         Loop.Step();
@@ -70,9 +76,6 @@ public static class Host
                 InputField input = go.GetComponent<InputField>();
                 if (input == null) { output = "error: " + name + " has no InputField\n"; break; }
                 input.text = sp2 < 0 ? "" : arg.Substring(sp2 + 1);
-                break;
-            case "pos": // TEMP
-                if ((go = Target(arg, out output)) != null) output = go.transform.position.x + "," + go.transform.position.y + "\n";
                 break;
             case "screen":
                 output = Screen();

@@ -7,8 +7,8 @@ public class DialogLevelComplete : AbstractDialogData
     public const int ACTION_NEXT_LEVEL = 2;
 
     /// <summary>
-    /// highScore is shown only when score exceeds oldHighScore. Codes 0 to 2 map to the three
-    /// buttons.
+    /// oldHighScore is shown first and pulses to highScore when the score beat it. Restart sends 0
+    /// and next level 2; select level changes scene without a callback.
     /// </summary>
     public int score, oldHighScore, highScore, numStar, collectedCoin;
 

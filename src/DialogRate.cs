@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The back key and the close button both send ACTION_CANCEL.
+/// The back key and the cancel button both send ACTION_CANCEL.
 /// </summary>
 public class DialogRate : AbstractDialogData
 {

@@ -195,13 +195,16 @@ namespace UnityEngine
             boxes.Sort((p, q) => p.min.x.CompareTo(q.min.x));   // sweep along x
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < boxes.Count; i++)
-                for (int j = i + 1; j < boxes.Count && boxes[j].min.x < boxes[i].max.x; j++)
+                for (int j = i + 1; j < boxes.Count && boxes[j].min.x < boxes[i].max.x + Physics2D.defaultContactOffset; j++)
                 {
                     var (a, amin, amax) = boxes[i];
                     var (b, bmin, bmax) = boxes[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     if (a.gameObject == b.gameObject) continue;
-                    if (amin.y < bmax.y && bmin.y < amax.y && amin.x < bmax.x && bmin.x < amax.x)
+                    if (Physics2D.GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
+                    // Shapes within the contact offset touch, as in Unity's 2D physics.
+                    float o = Physics2D.defaultContactOffset;
+                    if (amin.y < bmax.y + o && bmin.y < amax.y + o && amin.x < bmax.x + o && bmin.x < amax.x + o)
                         now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             var before = contacts;

@@ -1,8 +1,27 @@
 // Stand-in for Unity: 2D colliders (axis-aligned boxes; trigger messages are sent by Loop)
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public static class Physics2D
+    {
+        public static float defaultContactOffset = 0.01f;
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        // The layer collision matrix, which a Unity project keeps in its settings.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var key = layer1 < layer2 ? (layer1, layer2) : (layer2, layer1);
+            if (ignore) ignored.Add(key); else ignored.Remove(key);
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignored.Contains(layer1 < layer2 ? (layer1, layer2) : (layer2, layer1));
+        }
+    }
+
     public class Collider2D : Behaviour
     {
         static int nextId;
