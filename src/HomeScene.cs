@@ -117,7 +117,8 @@ public class HomeScene : BaseScene
     IEnumerator DelayToShowHomeReward()
     {
         yield return new WaitForSeconds(0.5f);
-        new DialogHomeReward(null).Show();
+        isShowDialog = true;
+        new DialogHomeReward((action) => { isShowDialog = false; }).Show();
     }
 
     /// <summary>
@@ -136,8 +137,10 @@ public class HomeScene : BaseScene
         if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Home))
         {
             if (isShowDialog) return;
+            isShowDialog = true;
             new DialogConfirm(ScriptLocalization.quit_game_confirm, (action) =>
             {
+                isShowDialog = false;
                 switch (action)
                 {
                     case 0:

@@ -158,6 +158,7 @@ public class InAppManager : Singleton<InAppManager>, IStoreListener
     public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
     {
         AppUtils.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+        new Toast(I2.Loc.ScriptLocalization.buy_iap_fail, 0f).Show();
     }
 
     public override void Init()

@@ -112,6 +112,7 @@ namespace UnityEngine
         {
             frameCount++;
             Time.Advance();
+            int n = posted.Count;   // callbacks queued before this frame: a reply never comes in the frame that sent its request
 
             // wake and start new behaviours
             var snapshot = behaviours.ToArray();
@@ -143,7 +144,6 @@ namespace UnityEngine
 
             try { TweenStep?.Invoke(Time.deltaTime); } catch (Exception e) { Debug.LogException(e); }
 
-            int n = posted.Count;
             for (int i = 0; i < n && posted.TryDequeue(out var a); i++)
             {
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
