@@ -209,4 +209,110 @@ public class GameRuleTests
         Loop.Run(3.5f);
         Assert.Contains("text: Time out!", Host.Screen());
     }
+
+    [Fact]
+    public void Enemies_KickedShellKillsOthers_CannonShootsSmallPlayer()
+    {
+        GameScene game = GameTests.Start(2);
+        Enemy gai = Host.Find("EnemyRuaGai1").GetComponent<Enemy>();
+        Vector3 r = GameTests.Pos("EnemyRua1");
+        GameTests.Put(r.x - 3, -3.5f);
+        Stomp("EnemyRua1");
+        r = GameTests.Pos("EnemyRua1");
+        GameTests.Put(r.x - 3, -3.5f);
+        Loop.Run(0.5f);
+        Assert.Equal(r.x, GameTests.Pos("EnemyRua1").x, 2);
+        GameTests.Put(r.x - 0.8f, -3.5f);
+        Loop.Run(1);
+        Assert.True(GameTests.Pos("EnemyRua1").x > r.x + 4);
+        Assert.True(gai.died);
+        Assert.Equal(100, game.score);
+        Assert.Equal(GameState.PLAY, game.state);
+
+        GameTests.Put(GameTests.Pos("EnemyCannon1").x - 2.5f, -3.5f);
+        Loop.Run(3.5f);
+        Assert.Equal(GameState.GAME_OVER, game.state);
+    }
+
+    [Fact]
+    public void Enemies_FlowerRisesAndBites_BossLosesBloodPerStompBarFollowsDiesAfterThree()
+    {
+        GameScene game = GameTests.Start(3);
+        Transform flower = Host.Find("EnemyFlower1").transform;
+        float low = flower.position.y, high = low;
+        for (int i = 0; i < 450; i++)
+        {
+            Loop.Step();
+            low = Mathf.Min(low, flower.position.y);
+            high = Mathf.Max(high, flower.position.y);
+        }
+        Assert.Equal(1.5f, high - low, 2);
+        Assert.InRange(GameTests.Pos("PipeFlower").y + 1, low + 0.45f, high - 0.45f);
+
+        Boss boss = Host.Find("BossArea/Boss").GetComponent<Boss>();
+        float safe = GameTests.Pos("ViewBoss").x + 3;
+        GameTests.Put(safe, -3.5f);
+        Loop.Run(0.5f);
+        for (int hit = 1; hit <= 3; hit++)
+        {
+            Vector3 b = boss.transform.position;
+            GameTests.Put(b.x, b.y + 0.3f);
+            GameTests.Put(safe, -3.5f);
+            Assert.Equal((3 - hit) / 3f, game.bossBloodProgress.fillAmount, 2);
+            Assert.True(game.viewBossBlood.activeSelf);
+            Loop.Run(1.6f);
+        }
+        GameTests.Put(safe + 2, -3.5f);
+        Assert.False(game.viewBossBlood.activeSelf);
+        Assert.True(boss.died);
+        Assert.Empty(game.listBoss);
+        Assert.Equal(1000, game.score);
+
+        for (int i = 0; i < 480 && flower.position.y < high - 0.05f; i++) Loop.Step();
+        GameTests.Put(flower.position.x, flower.position.y + 0.3f);
+        Assert.Equal(GameState.GAME_OVER, game.state);
+    }
+
+    [Fact]
+    public void Props_ThornsShrinkThenKill_WaterKillsEvenBig()
+    {
+        GameScene game = GameTests.Start(2, () => GameManager.me.BuyPower());
+        float x = GameTests.Pos("Thorn1").x;
+        Player p = GameTests.Put(x, -3.5f);
+        Assert.False(p.isBig);
+        Assert.Equal(GameState.PLAY, game.state);
+        GameTests.Put(x - 3, -3.5f);
+        Loop.Run(1);
+        GameTests.Put(x, -3.5f);
+        Assert.Equal(GameState.GAME_OVER, game.state);
+
+        game = GameTests.Start(2, () => GameManager.me.BuyPower());
+        Assert.True(game.player.isBig);
+        GameTests.Put(GameTests.Pos("Water1").x, -3.5f);
+        Assert.Equal(GameState.GAME_OVER, game.state);
+    }
+
+    [Fact]
+    public void Props_FallingLadderFalls_SeesawTips_MusicAreaSwitchesMusic()
+    {
+        GameTests.Start(2);
+        Transform fall = Host.Find("LadderFall1/Ob").transform;
+        float y = fall.position.y;
+        Loop.Run(0.5f);
+        Assert.Equal(y, fall.position.y);
+        GameTests.Put(fall.position.x, y + 0.4f);
+        Loop.Run(0.5f);
+        Assert.True(fall.position.y < y - 0.3f);
+
+        Transform seesaw = Host.Find("LadderSeesaw1/Ob").transform;
+        GameTests.Put(seesaw.position.x - 1, seesaw.position.y + 0.4f);
+        Loop.Run(0.5f);
+        Assert.InRange(seesaw.eulerAngles.z, 10f, 40f);
+
+        AudioSource music = Host.Find("GameMusic/MUSIC_GAME").GetComponent<AudioSource>();
+        Assert.False(music.isPlaying);
+        GameTests.Put(GameTests.Pos("MusicArea1").x, -3.5f);
+        Assert.True(music.isPlaying);
+        Assert.False(Host.Find("GameMusic/MUSIC_GAME_1").GetComponent<AudioSource>().isPlaying);
+    }
 }

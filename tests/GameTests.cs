@@ -165,6 +165,15 @@ public class GameTests
         Assert.True(hidden.enabled);
         Assert.Equal(4, game.coin);
         Assert.Contains("textCoin: 4", Host.Screen());
+
+        foreach (string brick in new[] { "BrickSkill2", "BrickSkill3" })
+        {
+            Put(Pos(brick).x, -3.5f);
+            Jump(0.5f);
+            skill = Object.FindObjectOfType<Skill>();
+            Put(skill.transform.position.x, skill.transform.position.y);
+        }
+        Assert.True(game.player.isBullet && game.player.isStar);
     }
 
     [Fact]

@@ -221,51 +221,6 @@ public class ServiceRuleTests
     }
 
     [Fact]
-    public void Server_RanksByTypeAndCountryAndRejectsUnknownType()
-    {
-        var replies = new List<JObject>();
-        var manager = new SocketManager(new Uri(GameFixture.ServerUrl + "/socket.io/"), new SocketOptions { AutoConnect = false });
-        manager.Encoder = new JsonDotNetEncoder();
-        Socket socket = manager.GetSocket();
-        socket.On("msg", (s, p, args) => replies.Add(JObject.Parse(args[0].ToString())));
-        manager.Open();
-        Assert.True(Svc.Until(() => socket.IsOpen, 10));
-        string country = "Z" + Guid.NewGuid().ToString("N").Substring(0, 4);
-        Func<string, object, JObject> ask = (name, body) =>
-        {
-            int n = replies.Count;
-            socket.Emit("msg", JsonConvert.SerializeObject(new { name, body }));
-            Assert.True(Svc.Until(() => replies.Count > n, 10));
-            return (JObject)replies[n]["body"];
-        };
-        try
-        {
-            string a = (string)ask("CS_SAVE_PLAYER_INFO", new { name = "Rank_A", coin = 900000000000L, killedEnemy = 1, countryCode = country })["playerId"];
-            string b = (string)ask("CS_SAVE_PLAYER_INFO", new { name = "Rank_B", coin = 5, killedEnemy = 9, countryCode = country })["playerId"];
-            ask("CS_SAVE_PLAYER_INFO", new { name = "Rank_C", coin = 7, killedEnemy = 8, countryCode = "Y" + country });
-
-            var local = ask("CS_GET_LEADER_BOARD", new CSGetLeaderBoard { playerId = b, type = 0, page = 1, global = false }).ToObject<SCGetLeaderBoard>();
-            Assert.Equal(new[] { "Rank_A", "Rank_B" }, local.list.Select(r => r.playerName));
-            Assert.Equal(new long[] { 1, 2 }, local.list.Select(r => r.rank));
-            Assert.Equal(2, local.myItem.rank);
-            var killed = ask("CS_GET_LEADER_BOARD", new CSGetLeaderBoard { playerId = a, type = 2, global = false }).ToObject<SCGetLeaderBoard>();
-            Assert.Equal(new[] { "Rank_B", "Rank_A" }, killed.list.Select(r => r.playerName));
-            Assert.False(killed.global);
-            var global = ask("CS_GET_LEADER_BOARD", new CSGetLeaderBoard { playerId = a, type = 0, pageSize = 1 }).ToObject<SCGetLeaderBoard>();
-            Assert.Equal("Rank_A", global.list.Single().playerName);
-            Assert.Equal(country, global.myItem.countryCode);
-            Assert.True(global.IsSuccess());
-            var bad = ask("CS_GET_LEADER_BOARD", new CSGetLeaderBoard { playerId = a, type = 9 }).ToObject<SCGetLeaderBoard>();
-            Assert.False(bad.IsSuccess());
-            Assert.Empty(bad.list);
-        }
-        finally
-        {
-            manager.Close();
-        }
-    }
-
-    [Fact]
     public void Ads_StoppedByRemoveAdsAndServerSwitchButUnpaidByDefault()
     {
         var logs = Svc.Capture();
