@@ -62,11 +62,7 @@ public class HomeTests
             Game.Do("click btnSetting");
             Game.Do("wait 0.5");
             Game.Do("click DialogSettingPrefab/dialog/btnLanguage");
-            for (int i = 0; i < 200 && AntiCheatPref.GetString("pref_app_config") == ""; i++)
-            {
-                System.Threading.Thread.Sleep(50);
-                Loop.Step();
-            }
+            Svc.Until(() => AntiCheatPref.GetString("pref_app_config") != "", 10);
             string config = AntiCheatPref.GetString("pref_app_config");
             Assert.Contains("useAds", config);
             string achievements = Achievements();
