@@ -19,6 +19,12 @@ public static class Host
         // The game's fixed server address is never called: unset, the setting points at the server stand-in here.
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:8558");
+        // No game server accepting a connection there is the device offline.
+        var server = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL"));
+        try { using (var client = new System.Net.Sockets.TcpClient()) client.Connect(server.Host, server.Port); }
+        catch (System.Net.Sockets.SocketException) { Application.internetReachability = NetworkReachability.NotReachable; }
+        // DEVELOPMENT_BUILD=1 runs as a development build would: the debug console and the debug-only paths.
+        if (Environment.GetEnvironmentVariable("DEVELOPMENT_BUILD") == "1") Debug.isDebugBuild = true;
         // The project's layer collision matrix: bullets don't touch the player or the camera's view.
         Physics2D.IgnoreLayerCollision(Scenes.BulletLayer, Scenes.PlayerLayer);
         Physics2D.IgnoreLayerCollision(Scenes.BulletLayer, Scenes.CameraLayer);

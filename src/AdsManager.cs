@@ -1,13 +1,17 @@
 using System;
 
 /// <summary>
-/// The game's entry to ads, over ISManager. serverDisableAll (set when the server's app config
-/// turns ads off) stops banner, interstitial and reward video; the remove-ads purchase stops the
-/// banner and the interstitial (ISManager checks both).
+/// The game's entry to ads, over ISManager. serverDisableAll (Constant.USE_ADS 0, from the stored
+/// or the server's app config) stops banner, interstitial and reward video; the remove-ads purchase
+/// stops the banner and the interstitial (ISManager checks both).
 /// </summary>
 public static class AdsManager
 {
-    public static bool serverDisableAll = false;
+    public static bool serverDisableAll
+    {
+        get { return Constant.USE_ADS == 0; }
+        set { Constant.USE_ADS = value ? 0 : 1; }
+    }
 
     public static void InitAds()
     {

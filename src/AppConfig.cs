@@ -21,12 +21,12 @@ public class AppConfig
             if (configPref != null && configPref.Length > 0)
             {
                 CONFIG = (AppConfig)JsonConvert.DeserializeObject(configPref, typeof(AppConfig));
+                Constant.USE_ADS = CONFIG.useAds;
             }
             else
             {
                 CONFIG = new AppConfig();
             }
-            Constant.USE_ADS = CONFIG.useAds;
         }
         catch (Exception e)
         {

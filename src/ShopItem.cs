@@ -163,6 +163,12 @@ public class ShopItem : BaseBehaviour
                             new Toast(AppUtils.I2Format(ScriptLocalization.get_bullet_from_video_reward, productInfo.bullet)).Show();
                         }
 
+                        if (productType == ProductInfo.ProductType.SHOW_HIDDEN_BLOCK)
+                        {
+                            GameManager.me.BuyShowHiddenBlock();
+                            new Toast(AppUtils.I2Format(ScriptLocalization.get_show_hidden_block_from_video_reward, 1)).Show();
+                        }
+
                         if (productType == ProductInfo.ProductType.WATCH_VIDEO)
                         {
                             // Watch-video rewards are a fixed 50 coins, not productInfo.coin.

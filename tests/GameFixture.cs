@@ -84,4 +84,34 @@ public static class Game
     {
         return Host.Execute(command);
     }
+
+    /// <summary>A second start: play as its own process with these settings and commands; what it printed.</summary>
+    public static string Play(string commands, params (string Name, string Value)[] settings)
+    {
+        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        foreach (var setting in settings) info.Environment[setting.Name] = setting.Value;
+        using (var play = Process.Start(info))
+        {
+            play.StandardInput.Write(commands);
+            play.StandardInput.Close();
+            string output = play.StandardOutput.ReadToEnd();
+            Assert.True(play.WaitForExit(60000));
+            return output;
+        }
+    }
+
+    /// <summary>A loopback address where no server listens.</summary>
+    public static string NoServerUrl()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return "http://127.0.0.1:" + port;
+    }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using I2.Loc;
@@ -68,28 +67,15 @@ public class HomeTests
             string achievements = Achievements();
             File.Copy(GameFixture.PrefsPath, copy, true);
 
-            var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\"")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                WorkingDirectory = AppContext.BaseDirectory,
-            };
-            info.Environment["PLAYERPREFS_PATH"] = copy;
-            info.Environment["GAME_SERVER_URL"] = GameFixture.ServerUrl;
-            using (var play = Process.Start(info))
-            {
-                play.StandardInput.Write("wait 4\nclick btnAchievement\nclick btnAddCoin\nclick btnSetting\nwait 1\nscreen\n");
-                play.StandardInput.Close();
-                string output = play.StandardOutput.ReadToEnd();
-                Assert.True(play.WaitForExit(60000));
-                Assert.Contains("configPref=" + config, output);
-                Assert.Contains("textCoin: " + AppUtils.FormatNumber(GameManager.me.coin) + "\n", output);
-                Assert.Contains(achievements, output);
-                Assert.Contains("textBuyPower: " + GameManager.me.buyPower + "x", output);
-                Assert.Contains("textBuyBullet: " + GameManager.me.buyBullet + "x", output);
-                Assert.Contains("textBuyShowBlock: " + GameManager.me.buyShowHiddenBlock + "x", output);
-                Assert.Contains("textLanguage: Tiếng Việt", output);
-            }
+            string output = Game.Play("wait 4\nclick btnAchievement\nclick btnAddCoin\nclick btnSetting\nwait 1\nscreen\n",
+                ("PLAYERPREFS_PATH", copy), ("GAME_SERVER_URL", GameFixture.ServerUrl));
+            Assert.Contains("configPref=" + config, output);
+            Assert.Contains("textCoin: " + AppUtils.FormatNumber(GameManager.me.coin) + "\n", output);
+            Assert.Contains(achievements, output);
+            Assert.Contains("textBuyPower: " + GameManager.me.buyPower + "x", output);
+            Assert.Contains("textBuyBullet: " + GameManager.me.buyBullet + "x", output);
+            Assert.Contains("textBuyShowBlock: " + GameManager.me.buyShowHiddenBlock + "x", output);
+            Assert.Contains("textLanguage: Tiếng Việt", output);
         }
         finally
         {
@@ -200,10 +186,16 @@ public class HomeTests
             Game.Do("click btnLeaderboard");
             Game.Do("wait 1");
             Assert.Contains("DialogLeaderBoardPrefab", Host.Screen());
+
+            // Started with no game server to connect to, play is offline.
+            string output = Game.Play("wait 4\nclick btnLeaderboard\nscreen\n",
+                ("PLAYERPREFS_PATH", GameFixture.PrefsPath + ".offline"), ("GAME_SERVER_URL", Game.NoServerUrl()));
+            Assert.Contains("textContent: No Internet Connected!", output);
         }
         finally
         {
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            File.Delete(GameFixture.PrefsPath + ".offline");
         }
     }
 

@@ -60,7 +60,7 @@ public class ServiceRuleTests
     {
         Game.GoTo(EScene.HOME);
         User me = GameManager.me;
-        int power = me.buyPower, bullet = me.buyBullet;
+        int power = me.buyPower, bullet = me.buyBullet, block = me.buyShowHiddenBlock;
         try
         {
             me.UpdateCoin(300 - me.coin);
@@ -84,6 +84,14 @@ public class ServiceRuleTests
                 Assert.Equal(bullet + 1 + watched / 3, me.buyBullet);
             }
             Assert.Equal(AppUtils.I2Format(ScriptLocalization.get_bullet_from_video_reward, 1), Svc.ToastText());
+            ShopItem blockRow = Svc.Row(ScriptLocalization.show_hidden_block);
+            for (int watched = 1; watched <= 3; watched++)
+            {
+                Svc.Click(blockRow.btnWatchVideo.gameObject);
+                Loop.Run(0.1f);
+            }
+            Assert.Equal(block + 1, me.buyShowHiddenBlock);
+            Assert.Equal(AppUtils.I2Format(ScriptLocalization.get_show_hidden_block_from_video_reward, 1), Svc.ToastText());
 
             ShopItem coins = Svc.Rows()[0];
             Svc.Click(coins.btnWatchVideo.gameObject);
@@ -105,6 +113,7 @@ public class ServiceRuleTests
             Loop.Run(0.1f);
             me.buyPower = power;
             me.buyBullet = bullet;
+            me.buyShowHiddenBlock = block;
             me.UpdateCoin(1234 - me.coin);
             Game.GoTo(EScene.SELECT_LEVEL);
         }

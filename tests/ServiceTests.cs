@@ -74,9 +74,9 @@ public class ServiceTests
     public void J24_Session_InitSessionStoresServerConfig()
     {
         Svc.Until(() => ConnectionManager.socket.IsOpen, 10);
-        AntiCheatPref.SetString("pref_app_config", "");
+        AntiCheatPref.SetString("pref_app_config", "{\"useAds\":0}");
         AppConfig.InitAppConfig();
-        Assert.Equal(0, Constant.USE_ADS);
+        Assert.True(AdsManager.serverDisableAll);
         ConnectionManager.SendMessage(new CSInitSession());
         Assert.True(Svc.Until(() => AppConfig.CONFIG.useAds == 1, 10));
         Assert.Equal(1, Constant.USE_ADS);
@@ -108,6 +108,7 @@ public class ServiceTests
         try
         {
             GameManager.me.name = null;
+            GameManager.me.playerId = null;
             Game.Do("click btnLeaderboard");
             Loop.Run(0.5f);
             Game.Do("type DialogEditNamePrefab/dialog/inputName ab_12");
@@ -118,13 +119,13 @@ public class ServiceTests
             Game.Do("click DialogEditNamePrefab/dialog/btnOk");
             Assert.Null(Host.Find("DialogEditNamePrefab"));
             Assert.True(Svc.Until(() => Svc.Board("listGlobal").Count > 0 && Svc.Board("listLocal").Count > 0, 10));
-            LeaderBoardItem mine = Svc.Board("listGlobal").First(r => r.textName.text == "Leader 01");
+            LeaderBoardItem mine = Assert.Single(Svc.Board("listGlobal"), r => r.textName.text == "Leader 01");
             Assert.Equal(Color.green, mine.textName.color);
             Assert.Equal("def", mine.imgFlag.sprite.name);
-            Assert.Equal("Leader 01", Svc.Text("DialogLeaderBoardPrefab/dialog/myItemGlobal/textName"));
             Assert.True(Host.Find("DialogLeaderBoardPrefab/dialog/myItemLocal").activeSelf);
             Game.Do("click DialogLeaderBoardPrefab/dialog/btnKilledEnemy");
             Assert.True(Svc.Until(() => Svc.Board("listGlobal").Count > 0, 10));
+            Assert.True(Svc.Until(() => Svc.Text("DialogLeaderBoardPrefab/dialog/myItemGlobal/textName") == "Leader 01", 10));
             Assert.True(Svc.Board("listGlobal")[0].viewKilledEnemy.activeSelf);
             Assert.False(Svc.Board("listGlobal")[0].viewCoin.activeSelf);
         }
@@ -267,10 +268,16 @@ public class ServiceTests
             SROptions.Current.OnPropertyChanged("Coins");
             SROptions.Current.PropertyChanged -= handler;
             Assert.Equal("Coins", changed);
+
+            // play started as a development build takes the debug-only paths: every level is open.
+            string output = Game.Play("wait 4\nclick btnPlay\nwait 1\nscreen\n", ("DEVELOPMENT_BUILD", "1"),
+                ("PLAYERPREFS_PATH", GameFixture.PrefsPath + ".debug"), ("GAME_SERVER_URL", Game.NoServerUrl()));
+            Assert.Contains("textLevel: 16\n", output);
         }
         finally
         {
             Debug.isDebugBuild = false;
+            System.IO.File.Delete(GameFixture.PrefsPath + ".debug");
         }
     }
 

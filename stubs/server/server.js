@@ -3,6 +3,8 @@ const { Server } = require('socket.io');
 const crypto = require('crypto');
 
 const port = parseInt(process.env.PORT || '8558', 10);
+// The app config's ads switch sent to every session: USE_ADS=0 turns the game's ads off.
+const useAds = parseInt(process.env.USE_ADS || '1', 10);
 const io = new Server(port, { cors: { origin: '*' } });
 
 // Players kept in memory, by playerId: the last CS_SAVE_PLAYER_INFO body of each, plus its countryCode.
@@ -17,13 +19,15 @@ function num(v) { return typeof v === 'number' && isFinite(v) ? v : 0; }
 function initSession(body) {
   return {
     name: 'SC_INIT_SESSION',
-    body: { status: 0, appConfig: { newAdsVersion32: 0, newAdsVersion64: 0, extData: '', useAds: 1 } },
+    body: { status: 0, appConfig: { newAdsVersion32: 0, newAdsVersion64: 0, extData: '', useAds } },
   };
 }
 
-function savePlayerInfo(body) {
-  let playerId = typeof body.playerId === 'string' && body.playerId.length > 0 ? body.playerId : null;
+// A save without a playerId takes the one this connection was given before, else a new one.
+function savePlayerInfo(body, session) {
+  let playerId = typeof body.playerId === 'string' && body.playerId.length > 0 ? body.playerId : session.playerId;
   if (playerId === null) playerId = crypto.randomUUID();
+  session.playerId = playerId;
   const old = players.get(playerId);
   // The game sends no country; a code sent in the body, or the one kept before, is used.
   const countryCode = body.countryCode || (old && old.countryCode) || '';
@@ -70,6 +74,7 @@ const handlers = {
 
 io.on('connection', (socket) => {
   console.log('connect', socket.id);
+  const session = { playerId: null };
   socket.on('msg', (arg) => {
     let data;
     try {
@@ -89,7 +94,7 @@ io.on('connection', (socket) => {
       console.log('no handler for', data.name);
       return;
     }
-    const out = handler(data.body || {});
+    const out = handler(data.body || {}, session);
     console.log('->', out.name, JSON.stringify(out.body));
     socket.emit('msg', out);
   });
