@@ -29,10 +29,7 @@ public class GameFixture : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", PrefsPath);
         PlayerPrefs.SetString("pref_me", "{\"name\":\"Tester_01\",\"coin\":1234}");
 
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = Game.FreePort();
         var info = new ProcessStartInfo("node", Path.Combine(Root, "stubs", "server", "server.js"))
         {
             RedirectStandardOutput = true,
@@ -105,13 +102,13 @@ public static class Game
         }
     }
 
-    /// <summary>A loopback address where no server listens.</summary>
-    public static string NoServerUrl()
+    /// <summary>A loopback port where nothing listens.</summary>
+    public static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        return "http://127.0.0.1:" + port;
+        return port;
     }
 }

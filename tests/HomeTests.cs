@@ -189,7 +189,7 @@ public class HomeTests
 
             // Started with no game server to connect to, play is offline.
             string output = Game.Play("wait 4\nclick btnLeaderboard\nscreen\n",
-                ("PLAYERPREFS_PATH", GameFixture.PrefsPath + ".offline"), ("GAME_SERVER_URL", Game.NoServerUrl()));
+                ("PLAYERPREFS_PATH", GameFixture.PrefsPath + ".offline"), ("GAME_SERVER_URL", "http://127.0.0.1:" + Game.FreePort()));
             Assert.Contains("textContent: No Internet Connected!", output);
         }
         finally

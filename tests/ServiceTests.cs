@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using BestHTTP;
@@ -140,10 +139,7 @@ public class ServiceTests
     [Fact]
     public void J27_Api_GetAndRequestHandTheJsonReplyToTheCallback()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = Game.FreePort();
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
@@ -271,7 +267,7 @@ public class ServiceTests
 
             // play started as a development build takes the debug-only paths: every level is open.
             string output = Game.Play("wait 4\nclick btnPlay\nwait 1\nscreen\n", ("DEVELOPMENT_BUILD", "1"),
-                ("PLAYERPREFS_PATH", GameFixture.PrefsPath + ".debug"), ("GAME_SERVER_URL", Game.NoServerUrl()));
+                ("PLAYERPREFS_PATH", GameFixture.PrefsPath + ".debug"), ("GAME_SERVER_URL", "http://127.0.0.1:" + Game.FreePort()));
             Assert.Contains("textLevel: 16\n", output);
         }
         finally
