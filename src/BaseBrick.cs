@@ -55,7 +55,7 @@ public abstract class BaseBrick : BaseSprite {
 			spriteRenderer.enabled = true;
 			GetCollider2D ().enabled = true;
 			hideSprite.gameObject.SetActive (false);
-			hide = true;
+			hide = false;
 		}
 		HandlerPlayerHeadCollision (player);
 	}

@@ -7,9 +7,11 @@ public class BrickCoin : BaseBrick {
 	public Sprite disableBlock;
 	public CoinUp coinUpPrefab;
 	private Tween tween;
+	private int normalOrder;
 	public override void Start () {
 		base.Start ();
 		spriteRenderer.sprite = normalBlock;
+		normalOrder = spriteRenderer.sortingOrder;
 	}
 
 	public override void HandlerPlayerHeadCollision (Player player) {
@@ -17,14 +19,11 @@ public class BrickCoin : BaseBrick {
 		if (numCoin>0) {
 			numCoin--;
 			MoveBrick ();
-			// The order read here may already be 6 if a previous fade was killed before it
-			// restored the original.
-			int normalOrder = spriteRenderer.sortingOrder;
 			if (tween!=null && tween.IsPlaying()) {
 				tween.Kill ();
 			}
 			// Order 6 is held during the half-second fade and then restored to the order read
-			// above.
+			// at Start.
 			spriteRenderer.sortingOrder = 6;
 			CoinUp cup = Instantiate (coinUpPrefab, transform) as CoinUp;
 			cup.transform.localScale = Vector3.one * 0.9f;

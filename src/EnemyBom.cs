@@ -55,6 +55,7 @@ public class EnemyBom : Enemy
         GetCollider2D().enabled = false;
         character.enabled = false;
         animator.Play("EnemyBomExplosion");
+        if (sequence != null) sequence.Kill();
 
         KillOneEnemy();
 

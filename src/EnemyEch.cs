@@ -49,6 +49,7 @@ public class EnemyEch : Enemy
                 numJump = 0;
                 ChangeDirect();
                 yield return new WaitForSeconds(0.8f);
+                if (!running || died) yield break;
             }
 
             waitingForJump = false;

@@ -36,6 +36,7 @@ public class EnemyFlower : Enemy
     {
         // Random 0–2 s delay keeps several flowers from bobbing in step.
         yield return new WaitForSeconds(AppUtils.RandomFloat(0f, 2f));
+        if (died) yield break;
 
         animator.Play(animRun);
         currentVelocity = new Vector2(0, walkVelocity.y);

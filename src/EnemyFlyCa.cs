@@ -79,6 +79,7 @@ public class EnemyFlyCa : Enemy
                     sequence.Append(transform.DOMove(moveFrom.transform.position, 2f));
                     sequence.SetLoops(1000000);
                     sequence.Play();
+                    tween = sequence;
                 }
             }
         }

@@ -46,6 +46,9 @@ public class EnemyNhim : Enemy
     [Event(EventConst.GAME_PAUSE)]
     public void EventGamePause(GamePauseEvent evt)
     {
+        // A dead hedgehog's only coroutine is its death completion, which must run on.
+        if (died) return;
+
         if (GameManager.game.state == GameState.PLAY)
         {
             if (evt.pause)
@@ -59,6 +62,8 @@ public class EnemyNhim : Enemy
             if (!evt.pause)
             {
                 StopAllCoroutines();
+                animator.Play("EnemyNhimRun");
+                inFire = false;
                 StartCoroutine(ChangeState());
             }
         }

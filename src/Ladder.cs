@@ -2,8 +2,8 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// Platform piece whose motion depends on ladderType; the moving part is ladderOb, while this
-/// object is the one destroyed and checked against the screen.
+/// Platform piece whose motion depends on ladderType; the moving part is ladderOb, which is checked
+/// against the screen, while this object is the one destroyed.
 /// </summary>
 public class Ladder : BaseBehaviour
 {
@@ -40,8 +40,8 @@ public class Ladder : BaseBehaviour
         else if (ladderType == LadderType.MOVE_STEP || ladderType == LadderType.MOVE_STEP_LOOP)
         {
             running = true;
-            // Snaps to the first waypoint before any tween, so moveSteps must hold at least one
-            // entry.
+            // Snaps to the first waypoint before any tween (the last for a MOVE_STEP going back), so
+            // moveSteps must hold at least one entry.
             ladderOb.transform.position = moveSteps[0].transform.position;
             if (ladderType == LadderType.MOVE_STEP)
             {
@@ -51,6 +51,7 @@ public class Ladder : BaseBehaviour
                 }
                 else
                 {
+                    ladderOb.transform.position = moveSteps[moveSteps.Length - 1].transform.position;
                     MoveToStep(moveSteps.Length - 1);
                 }
             }
@@ -126,8 +127,9 @@ public class Ladder : BaseBehaviour
                 ladderOb.transform.position += velocity * Time.deltaTime;
 
                 var screen = GetScreenPos();
-                // Destroyed once the platform's origin drops below the bottom of the screen.
-                if (screen.y < 0)
+                // Destroyed once the platform drops below the bottom of the screen, but not while
+                // the player rides it: the player is then a child of ladderOb and dies by falling.
+                if (screen.y < 0 && !IsPlayerIn())
                 {
                     Destroy(gameObject);
                 }
@@ -167,7 +169,7 @@ public class Ladder : BaseBehaviour
 
     private Vector3 GetScreenPos()
     {
-        return Camera.main.WorldToScreenPoint(transform.position);
+        return Camera.main.WorldToScreenPoint(ladderOb.transform.position);
     }
 
     #region Events

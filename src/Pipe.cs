@@ -24,6 +24,7 @@ public class Pipe : BaseBehaviour
     public OutType outType;
 
     private bool playerInPipe;
+    private bool playerGoingIn;
     private BaseButton btnDown;
     private int playerOrder;
 
@@ -80,11 +81,12 @@ public class Pipe : BaseBehaviour
 
     public void PlayerIn()
     {
-        // A pipe with no exit ignores the down input.
-        if (pipeOut == null)
+        // A pipe with no exit, or one already taking the player in, ignores the down input.
+        if (pipeOut == null || playerGoingIn)
         {
             return;
         }
+        playerGoingIn = true;
 
         var player = GameManager.game.player;
         // Player is paused for the whole trip and set to IDLE only by the exit pipe.
@@ -112,6 +114,7 @@ public class Pipe : BaseBehaviour
         {
             pipeOut.PlayerOut(playerOrder);
         }
+        playerGoingIn = false;
     }
 
     public void PlayerOut(int playerOrder)

@@ -61,6 +61,7 @@ public class Player : BaseSprite
 
     //for touch to create speedjump
     private int numFrameUpSpeedJump;
+    private Coroutine removeStar;
     /// <summary>
     /// The four buttons are looked up by name, so the scene must contain ButtonMoveRight,
     /// ButtonMoveLeft, ButtonJump and ButtonFire or Awake throws.
@@ -131,11 +132,6 @@ public class Player : BaseSprite
                     velocity.y = velocityY;
                 }
                 else
-                {
-                    isTouchJump = false;
-                }
-
-                if (btnJump.GetKeyUp() || Input.GetKeyUp(KeyCode.UpArrow))
                 {
                     isTouchJump = false;
                 }
@@ -246,6 +242,12 @@ public class Player : BaseSprite
             }
             else
             {
+                // The release is read here, since a frame may have no physics step to see it.
+                if (btnJump.GetKeyUp() || Input.GetKeyUp(KeyCode.UpArrow))
+                {
+                    isTouchJump = false;
+                }
+
                 // Gravity is only applied when not in the hold phase; during it FixedUpdate keeps
                 // velocity.y fixed.
                 if (!isTouchJump)
@@ -579,12 +581,12 @@ public class Player : BaseSprite
         StopCoroutine(EffectNotDie());
         StartCoroutine(EffectNotDie(0.6f));
 
-        // Shrinks over six 0.1 s steps; the last step sets currentScale back to exactly
-        // normalScale on both axes.
+        // Shrinks height only over six 0.1 s steps; the last step sets currentScale.y back to
+        // exactly normalScale.y.
         for (int i = 5; i >= 0; i--)
         {
             yield return new WaitForSeconds(0.1f);
-            currentScale = normalScale * (1 + i * 0.1f);
+            currentScale.y = normalScale.y * (1 + i * 0.1f);
             this.transform.localScale = new Vector2(direct, 1) * currentScale;
         }
     }
@@ -650,11 +652,10 @@ public class Player : BaseSprite
         }
         else if (skillType == BrickSkill.SkillType.STAR)
         {
-            // A new RemoveStar() instance is passed here, so an earlier 20 s timer still runs and
-            // can end a refreshed star early.
-            StopCoroutine(RemoveStar());
+            // The running 20 s timer is stopped, so a refreshed star lasts its full time.
+            if (removeStar != null) StopCoroutine(removeStar);
             isStar = true;
-            StartCoroutine(RemoveStar());
+            removeStar = StartCoroutine(RemoveStar());
         }
         // Replays the clip for the current state so the power-up look shows at once.
         ChangeState(state, forceChange);
@@ -663,7 +664,7 @@ public class Player : BaseSprite
     {
         yield return new WaitForSeconds(20f);
         isStar = false;
-        ChangeState(state);
+        ChangeState(state, true);
     }
 
     public void EatCoin()
@@ -786,7 +787,7 @@ public class Player : BaseSprite
             if (skill.eatAble)
             {
                 skill.eatAble = false;
-                EatSkill(skill.skillType);
+                EatSkill(skill.skillType, true, true);
                 Destroy(skill.gameObject);
                 GameManager.game.UpdateScore(100);
             }

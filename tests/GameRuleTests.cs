@@ -314,5 +314,7 @@ public class GameRuleTests
         GameTests.Put(GameTests.Pos("MusicArea1").x, -3.5f);
         Assert.True(music.isPlaying);
         Assert.False(Host.Find("GameMusic/MUSIC_GAME_1").GetComponent<AudioSource>().isPlaying);
+        Loop.Run(1);
+        Assert.Null(Host.Find("LadderFall1"));
     }
 }

@@ -113,6 +113,10 @@ public class GameTests
         float tap = Peak(0.02f);
         float held = Peak(0.6f);
         Assert.True(tap > 0.5f && held > tap + 1, "tap " + tap + " held " + held);
+        Time.fixedDeltaTime = 2 * Loop.FrameTime;
+        float slowTap = Peak(0.02f);
+        Time.fixedDeltaTime = Loop.FrameTime;
+        Assert.True(slowTap < tap + 0.5f, "tap released without a physics step " + slowTap);
 
         Vector3 sea = Pos("Sea");
         Put(sea.x, sea.y + 1);
@@ -195,6 +199,24 @@ public class GameTests
         Assert.True(enemy2.died);
         Assert.Equal(200, game.score);
         Assert.Equal(2, game.numKilledEnemy);
+
+        Transform fish = Host.Find("EnemyFlyCa1").transform;
+        Put(fish.position.x + 2.5f, -3.5f);
+        Loop.Run(0.5f);
+        Game.Do("press Escape");
+        Game.Do("release Escape");
+        Vector3 f = fish.position;
+        Loop.Run(1);
+        Assert.Equal(f, fish.position);
+        Game.Do("click DialogGamePausePrefab/dialog/btnResume");
+        Loop.Run(0.5f);
+        Assert.NotEqual(f, fish.position);
+        p.EatSkill(BrickSkill.SkillType.STAR);
+        Put(fish.position.x, fish.position.y);
+        Assert.True(fish.GetComponent<Enemy>().died);
+        f = fish.position;
+        Loop.Run(1);
+        Assert.Equal(f, fish.position);
     }
 
     [Fact]
@@ -206,8 +228,12 @@ public class GameTests
         Loop.Run(0.3f);
         Game.Do("press DownArrow");
         Game.Do("release DownArrow");
+        Loop.Run(0.3f);
+        Game.Do("press DownArrow");
+        Game.Do("release DownArrow");
         Loop.Run(3.5f);
         Assert.Equal(Pos("PipeOut").x, p.transform.position.x, 1);
+        Assert.Equal(5, p.GetComponent<SpriteRenderer>().sortingOrder);
 
         Vector3 spring = Pos("Trampoline1/Spring");
         Put(spring.x, spring.y + 1);

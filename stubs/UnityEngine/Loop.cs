@@ -26,6 +26,7 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         internal static readonly Dictionary<KeyCode, int> keyDown = new Dictionary<KeyCode, int>(), keyUp = new Dictionary<KeyCode, int>();
         internal static Action endOfFrameWork;   // pending scene load
+        static float fixedTime;                  // scaled time not yet covered by FixedUpdate steps
 
         // ---- host API ----
         public static void Run(float seconds)
@@ -125,9 +126,10 @@ namespace UnityEngine
                     Call(mb, "Start", null);
                 }
 
-            // FixedUpdate (not while the time is stopped, as in Unity)
+            // FixedUpdate once per Time.fixedDeltaTime of scaled time, so none while the time is stopped
+            // and none in some frames when the step is longer than a frame, as in Unity
             snapshot = behaviours.ToArray();
-            if (Time.timeScale > 0)
+            for (fixedTime += Time.deltaTime; Time.timeScale > 0 && fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
             {
                 foreach (var mb in snapshot) if (Runs(mb)) Call(mb, "FixedUpdate", null);
                 RunCoroutines(3);
