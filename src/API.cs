@@ -35,8 +35,9 @@ public class API
     {
         HTTPRequest request = new HTTPRequest(new Uri(url), method, (req, response) =>
         {
-            var result = JsonConvert.DeserializeObject<Dictionary<string, object>>(response.DataAsText);
-            if (result.ContainsKey("msg"))
+            // A failed request (no response) or an empty reply hands null to the callback.
+            var result = response == null ? null : JsonConvert.DeserializeObject<Dictionary<string, object>>(response.DataAsText);
+            if (result != null && result.ContainsKey("msg"))
             {
                 string msg = result["msg"].ToString();
             }

@@ -23,7 +23,7 @@ public static class CountryUtils
         },
         {
             SystemLanguage.Bulgarian,
-            "BJ"
+            "BG"
         },
         {
             SystemLanguage.Catalan,
@@ -35,7 +35,7 @@ public static class CountryUtils
         },
         {
             SystemLanguage.Czech,
-            "HK"
+            "CZ"
         },
         {
             SystemLanguage.Danish,
@@ -55,7 +55,7 @@ public static class CountryUtils
         },
         {
             SystemLanguage.Faroese,
-            "FU"
+            "FO"
         },
         {
             SystemLanguage.Finnish,
@@ -71,7 +71,7 @@ public static class CountryUtils
         },
         {
             SystemLanguage.Greek,
-            "JR"
+            "GR"
         },
         {
             SystemLanguage.Hebrew,

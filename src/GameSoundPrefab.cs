@@ -34,6 +34,7 @@ public class GameSoundPrefab : MonoBehaviour {
 		if (!audioMap.ContainsKey(sound))
 			return;
 		
+		audioMap[sound].audio.loop = loop;
 		audioMap[sound].audio.Play();
 	}
 

@@ -55,6 +55,7 @@ public class ISManager : Singleton<ISManager>
 
 		if (bannerView != null) {
 			bannerView.Destroy ();
+			bannerView = null;
 		}
 		if (bannerView == null) {
 			bannerView = new BannerView (BANNER, AdSize.SmartBanner, adPos);
@@ -87,6 +88,7 @@ public class ISManager : Singleton<ISManager>
 
 		if (interstitial != null) {
 			interstitial.Destroy ();
+			interstitial = null;
 		}
 		// Handlers are attached only when a new ad object is created, so they are not subscribed
 		// twice to one instance.

@@ -69,6 +69,7 @@ public class IronSourceManager : Singleton<IronSourceManager>
         AppUtils.Log("OnRewardedClosed");
         this.isCloseVideo = true;
         this.VideoCompletedEvent.Invoke();
+        this.VideoClosedEvent.Invoke();
         this.InvokeRewardedEvent();
     }
 
@@ -126,7 +127,7 @@ public class IronSourceManager : Singleton<IronSourceManager>
         }
         if (IronSource.Agent.isInterstitialReady())
         {
-            if ((float)UnityEngine.Random.Range(0, 100) <= percentShow)
+            if ((float)UnityEngine.Random.Range(0, 100) < percentShow)
             {
                 IronSource.Agent.showInterstitial();
                 return;
@@ -189,7 +190,7 @@ public class IronSourceManager : Singleton<IronSourceManager>
 
     private bool CheckCanShowInterstitialAds()
     {
-        return AppUtils.GetRemoveAds();
+        return !AppUtils.GetRemoveAds();
     }
 
     public override void OnDestroy()
@@ -199,6 +200,7 @@ public class IronSourceManager : Singleton<IronSourceManager>
         if (this.CheckCanShowInterstitialAds())
         {
             IronSourceEvents.onInterstitialAdClosedEvent -= new Action(this.OnInterstitialAdsClosed);
+            IronSourceEvents.onInterstitialAdOpenedEvent -= new Action(this.OnInterstitialAdsOpend);
         }
         IronSourceEvents.onRewardedVideoAdRewardedEvent -= new Action<IronSourcePlacement>(this.OnRewardVideoReward);
         IronSourceEvents.onRewardedVideoAdClosedEvent -= new Action(this.OnRewardedClosed);

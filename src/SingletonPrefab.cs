@@ -3,8 +3,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Names the Resources path and the canvas sibling position for a SingletonPrefab. An empty name
-/// falls back to the type name.
+/// Names the Resources path and the canvas sibling position for a SingletonPrefab. An unset or
+/// empty name falls back to the type name.
 /// </summary>
 [AttributeUsage(AttributeTargets.Class, Inherited = true)]
 public class PrefabAttribute : Attribute
@@ -59,7 +59,7 @@ public abstract class SingletonPrefab<T> : BaseBehaviour where T : SingletonPref
 							PrefabAttribute prefabAttr = (PrefabAttribute) PrefabAttribute.GetCustomAttribute(typeof(T), typeof(PrefabAttribute));
 
 							try {
-								if (prefabAttr.name != "") {
+								if (!string.IsNullOrEmpty(prefabAttr.name)) {
                                     // Resources.Load returns null for a missing path; Instantiate
                                     // then throws, the catch logs it, and gameObject stays null.
                                     gameObject = (GameObject)Instantiate(Resources.Load(prefabAttr.name, typeof(GameObject)));
@@ -92,8 +92,8 @@ public abstract class SingletonPrefab<T> : BaseBehaviour where T : SingletonPref
 							gameObject =  new GameObject();
 						}
 
-						// Newly created objects survive scene loads; objects found by name are not
-						// marked.
+						// Newly created objects at the scene root survive scene loads; those under a
+						// canvas go with it, and objects found by name are not marked.
 						DontDestroyOnLoad(gameObject);
 						gameObject.name = name;
 					}

@@ -37,7 +37,7 @@ public class SoundManager : SingletonPrefab<SoundManager>
 
 		if (gameMusic != null)
 		{
-			gameMusic.PlaySound (sound);
+			gameMusic.PlaySound (sound, loop);
 		}
 	}
 
@@ -56,7 +56,7 @@ public class SoundManager : SingletonPrefab<SoundManager>
 
 		if (gameMusic != null) {
 			gameMusic.StopAllMusic ();
-			gameMusic.PlaySound (eSound);
+			gameMusic.PlaySound (eSound, true);
 			// Read only by IsPlayingMusic. StopMusic leaves it unchanged, so a false result after
 			// music is switched off comes from the music switch.
 			currentSoundPlaying = eSound;

@@ -120,6 +120,7 @@ public class HomeTests
             Assert.Equal(1, AntiCheatPref.GetInt("pref_on_music", 0));
             Assert.Equal(1, AntiCheatPref.GetInt("pref_on_sound", 0));
             Assert.True(music.isPlaying);
+            Assert.True(music.loop);
         }
         finally
         {

@@ -207,8 +207,9 @@ public class RuleTests
             SoundManager.PlaySound(ESound.HOME_REWARD_PIN);
             Assert.False(pin.isPlaying);
             SoundManager.SetOnSound(true);
-            SoundManager.PlaySound(ESound.HOME_REWARD_PIN);
+            SoundManager.PlaySound(ESound.HOME_REWARD_PIN, true);
             Assert.True(pin.isPlaying);
+            Assert.True(pin.loop);
 
             SoundManager.SetOnMusic(false);
             SoundManager.PlayMusic(ESound.MUSIC_GAME);

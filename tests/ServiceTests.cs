@@ -172,6 +172,9 @@ public class ServiceTests
             Assert.True(Svc.Until(() => got != null, 10));
             Assert.Equal("POST", got["method"]);
             Assert.Equal("coin=50", got["body"]);
+            bool failed = false;
+            API.Request("http://127.0.0.1:" + Game.FreePort() + "/save", HTTPMethods.Post, null, r => failed = r == null);
+            Assert.True(Svc.Until(() => failed, 10));
         }
         finally
         {
@@ -230,11 +233,17 @@ public class ServiceTests
         {
             Game.GoTo(EScene.HOME);
             Assert.Contains(logs, l => l.StartsWith("MobileAds: banner"));
-            Game.Do("click btnAchievement");
-            Loop.Run(0.5f);
-            Game.Do("click DialogAchievementPrefab/dialog/btnClose");
-            Loop.Run(0.1f);
-            Assert.Contains("MobileAds: show InterstitialAd", logs);
+            lock (logs) logs.Clear();
+            AdsManager.ShowBanner();
+            Assert.Contains(logs, l => l.StartsWith("MobileAds: banner"));
+            for (int i = 0; i < 2; i++)
+            {
+                Game.Do("click btnAchievement");
+                Loop.Run(0.5f);
+                Game.Do("click DialogAchievementPrefab/dialog/btnClose");
+                Loop.Run(0.1f);
+            }
+            lock (logs) Assert.Equal(2, logs.Count(l => l == "MobileAds: show InterstitialAd"));
             long coin = GameManager.me.coin;
             Game.Do("click btnVideoReward");
             Loop.Run(0.1f);

@@ -44,10 +44,12 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         readonly string adUnitId;
+        bool destroyed;
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.adUnitId = adUnitId; }
-        public void LoadAd(AdRequest request) => Debug.Log("MobileAds: banner " + adUnitId + (MobileAds.NoFill ? " no fill" : " shown"));
+        // A destroyed banner view is released: it shows nothing again.
+        public void LoadAd(AdRequest request) { if (!destroyed) Debug.Log("MobileAds: banner " + adUnitId + (MobileAds.NoFill ? " no fill" : " shown")); }
         public void Hide() { }
-        public void Destroy() { }
+        public void Destroy() => destroyed = true;
     }
 
     // The load/show cycle shared by the interstitial and the reward video.
@@ -59,7 +61,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication { add { } remove { } }   // test ads never leave the app
 
-        bool loaded;
+        bool loaded, destroyed;
 
         public bool IsLoaded() => loaded;
 
@@ -67,6 +69,7 @@ namespace GoogleMobileAds.Api
         {
             Loop.Post(() =>
             {
+                if (destroyed) return;
                 if (MobileAds.NoFill)
                 {
                     OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
@@ -92,8 +95,8 @@ namespace GoogleMobileAds.Api
 
         protected virtual void Played() { }
 
-        // The ad object can load again afterwards (as on Android).
-        public void Destroy() => loaded = false;
+        // The ad object is released: it loads and shows nothing again.
+        public void Destroy() { loaded = false; destroyed = true; }
     }
 
     public class InterstitialAd : FullScreenAd
