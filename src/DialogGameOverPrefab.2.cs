@@ -96,9 +96,9 @@ public class DialogGameOverPrefab : BaseDialog<DialogGameOver, DialogGameOverPre
 
     void Update()
     {
-        // GetKey on Menu fires every frame while held, unlike GetKeyDown on Escape, so the handler
-        // can repeat.
-        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Menu))
+        // GetKeyDown on both keys: the handler does not close the dialog, so a held key would repeat
+        // it every frame.
+        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Menu))
         {
             OnSelectLevelClick();
         }

@@ -31,6 +31,9 @@ public class DialogHomeRewardPrefab : BaseDialog<DialogHomeReward, DialogHomeRew
 
     protected override void Init()
     {
+        // Init runs again when the dialog is shown again, so the earlier listeners go first.
+        btnClaim.onClick.RemoveAllListeners();
+        btnNoThanks.onClick.RemoveAllListeners();
         btnClaim.onClick.AddListener(OnClaimClick);
         btnNoThanks.onClick.AddListener(OnNoThanksClick);
         StopAllCoroutines();

@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Rows come from the game server: each tab asks for a global and a local list, and each reply
-/// fills its own panel. Close and the back key report 1, not ACTION_CLOSE.
+/// fills its own panel. Close and the back key report ACTION_CLOSE.
 /// </summary>
 public class DialogLeaderBoard : AbstractDialogData
 {

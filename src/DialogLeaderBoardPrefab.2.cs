@@ -35,6 +35,7 @@ public class DialogLeaderBoardPrefab : BaseDialog<DialogLeaderBoard, DialogLeade
     public GameObject loading;
 
 	public Button btnEditName;
+	private int currentType;
 
     protected override void Prepare()
     {   
@@ -105,6 +106,7 @@ public class DialogLeaderBoardPrefab : BaseDialog<DialogLeaderBoard, DialogLeade
 
 	private void RequestGetLeaderBoard(int type)
 	{
+		currentType = type;
 		myItemGlobal.gameObject.SetActive(false);
         myItemLocal.gameObject.SetActive(false);
 		loading.SetActive(true);
@@ -139,7 +141,7 @@ public class DialogLeaderBoardPrefab : BaseDialog<DialogLeaderBoard, DialogLeade
     {
         if (data.callbackAction != null)
         {
-            data.callbackAction(1);
+            data.callbackAction(DialogLeaderBoard.ACTION_CLOSE);
         }
         Close();
     }
@@ -177,6 +179,11 @@ public class DialogLeaderBoardPrefab : BaseDialog<DialogLeaderBoard, DialogLeade
 
     private void DisplayData(SCGetLeaderBoard sCGetLeaderBoard)
     {
+        // A late reply for an earlier tab is dropped, so it cannot replace the current tab's rows.
+        if (sCGetLeaderBoard.type != currentType)
+        {
+            return;
+        }
         // Loading hides on the first reply, even while the other list is still pending.
         loading.SetActive(false);
         if(sCGetLeaderBoard.global)

@@ -27,6 +27,7 @@ public class DialogLevelCompleteRewardPrefab : BaseDialog<DialogLevelCompleteRew
         
         btnClaim.GetComponent<BaseButton>().SetEnable(false);
         btnGetMoreCoin.GetComponent<BaseButton>().SetEnable(false);
+        btnNoThanks.GetComponent<BaseButton>().SetEnable(false);
     }
 
     protected override void Init()
@@ -69,6 +70,7 @@ public class DialogLevelCompleteRewardPrefab : BaseDialog<DialogLevelCompleteRew
 		
 		btnClaim.GetComponent<BaseButton>().SetEnable(true);
         btnGetMoreCoin.GetComponent<BaseButton>().SetEnable(true);
+        btnNoThanks.GetComponent<BaseButton>().SetEnable(true);
     }
 
     private void OnClaimClick()

@@ -45,6 +45,10 @@ public class DialogService : Singleton<DialogService>
                     isShowingDialog = false;
                 }
                 AppUtils.Log("currentDialog.OnDestroy: " + currentDialog);
+                if (currentDialog == dialog)
+                {
+                    currentDialog = null;
+                }
             };
             isShowingDialog = true;
         }

@@ -89,13 +89,13 @@ public class GameScene : BaseScene
         });
         btnShop.onClick.AddListener(() =>
         {
-            AdsManager.ShowBanner();
-            // Pressing shop outside PLAY does nothing but still shows the banner.
+            // Pressing shop outside PLAY does nothing.
             if (state != GameState.PLAY)
             {
                 return;
             }
 
+            AdsManager.ShowBanner();
             PauseGame();
             // Any close of the shop resumes play; the action value is not checked.
             new DialogShop(action =>

@@ -20,6 +20,10 @@ public class ImageAnimCanvas : BaseBehaviour
         this.running = running;
         if (running)
         {
+            if (animCoroutine != null)
+            {
+                StopCoroutine(animCoroutine);
+            }
             animCoroutine = StartCoroutine(EffectAnim());
             return;
         }

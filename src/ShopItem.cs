@@ -45,6 +45,7 @@ public class ShopItem : BaseBehaviour
             // Real-money prices get a "$" prefix, while coin-priced items append the localized
             // coin word.
             textPrice.text = "$" + AppUtils.FormatNumber(productInfo.price);
+            textButton.text = "$" + AppUtils.FormatNumber(productInfo.price);
         }
         else if (productType == ProductInfo.ProductType.WATCH_VIDEO)
         {
@@ -118,6 +119,17 @@ public class ShopItem : BaseBehaviour
             viewIcon1.SetActive(false);
             viewIcon2.SetActive(true);
             textValue.text = AppUtils.I2Format(ScriptLocalization.remove_ads_and_bullet, productInfo.bullet);
+            textPrice.text = "$" + AppUtils.FormatNumber(productInfo.price);
+            textButton.text = "$" + AppUtils.FormatNumber(productInfo.price);
+        }
+
+        if (productType == ProductInfo.ProductType.REMOVE_ADS_VS_SHOW_HIDDEN_BLOCKS)
+        {
+            imgIcon2.sprite = spriteRemoveAds;
+            imgIcon3.sprite = spriteBlock;
+            viewIcon1.SetActive(false);
+            viewIcon2.SetActive(true);
+            textValue.text = ScriptLocalization.remove_ads + " + " + ScriptLocalization.show_hidden_block;
             textPrice.text = "$" + AppUtils.FormatNumber(productInfo.price);
             textButton.text = "$" + AppUtils.FormatNumber(productInfo.price);
         }

@@ -33,14 +33,17 @@ public class TextLoading : BaseBehaviour
 	}
 
 	/// <summary>
-	/// Call with true only while stopped: each call starts a new coroutine and keeps only the
-	/// latest handle.
+	/// A call with true while running stops the earlier coroutine before starting a new one.
 	/// </summary>
 	public void SetRunning (bool running)
 	{
 		this.running = running;
 		if (running)
 		{
+			if (loadingCoroutine != null)
+			{
+				StopCoroutine(loadingCoroutine);
+			}
 			loadingCoroutine = StartCoroutine (EffectLoading ());
 		}
 		else if (loadingCoroutine != null)

@@ -175,7 +175,10 @@ public class GameRuleTests
                 Assert.True(GameTests.Open("DialogLevelCompleteRewardPrefab"));
                 Assert.False(GameTests.Open("DialogLevelCompletePrefab"));
                 long coins = GameManager.me.coin;
-                Loop.Run(6);
+                Loop.Run(1);
+                Game.Do("click DialogLevelCompleteRewardPrefab/dialog/btnNoThanks");
+                Assert.Equal(coins, GameManager.me.coin);
+                Loop.Run(5);
                 Game.Do("click DialogLevelCompleteRewardPrefab/dialog/btnClaim");
                 Assert.True(GameManager.me.coin > coins);
                 Loop.Run(3);

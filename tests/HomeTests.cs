@@ -264,6 +264,15 @@ public class HomeTests
             Assert.Equal(bullet + (landed.type == HomeRewardItem.HomeRewardType.BULLET ? landed.numReward : 0), GameManager.me.buyBullet);
             Assert.Contains("textContent: You got " + landed.numReward + " ", Host.Screen());
             Assert.DoesNotContain("DialogHomeRewardPrefab", Host.Screen());
+
+            int closes = 0;
+            for (int shown = 0; shown < 2; shown++)
+            {
+                new DialogHomeReward(action => closes++).Show();
+                Game.Do("wait 0.5");
+            }
+            Game.Do("click DialogHomeRewardPrefab/dialog/btnNoThanks");
+            Assert.Equal(1, closes);
         }
         finally
         {
@@ -277,8 +286,10 @@ public class HomeTests
         Game.GoTo(EScene.HOME);
         Key(KeyCode.Escape);
         Assert.Contains("textContent: Do you want to quit the game?", Host.Screen());
+        AbstractDialogData confirm = DialogService.Instance.currentDialog;
         Game.Do("click DialogConfirmPrefab/dialog/btnCancel");
         Assert.DoesNotContain("DialogConfirmPrefab", Host.Screen());
+        Assert.False(DialogService.Instance.IsShowing(confirm));
         Assert.False(Loop.QuitRequested);
         Key(KeyCode.Escape);
         Game.Do("click DialogConfirmPrefab/dialog/btnOk");

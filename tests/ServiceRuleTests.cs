@@ -152,6 +152,7 @@ public class ServiceRuleTests
         Game.GoTo(EScene.HOME);
         Svc.EnsurePlayerId();
         Game.Do("click btnLeaderboard");
+        Game.Do("click DialogLeaderBoardPrefab/dialog/btnTotalStar");
         Assert.True(Svc.Until(() => Svc.Board("listGlobal").Count > 0 && Svc.Board("listLocal").Count > 0, 10));
         Loop.Run(0.2f);
         var row = "{\"rank\":1,\"playerId\":\"p-x\",\"playerName\":\"\",\"totalStar\":7,\"countryCode\":\"VN\"}";

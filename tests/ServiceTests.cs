@@ -57,6 +57,13 @@ public class ServiceTests
             Loop.Run(0.1f);
             Assert.True(AppUtils.GetRemoveAds());
             Assert.Equal(bullet + 21 + "x", Svc.Text("DialogShopPrefab/dialog/textBuyBullet"));
+
+            ShopItem pack = UnityEngine.Object.Instantiate(DialogShopPrefab.Instance.shopItemPrefab);
+            pack.DisplayData(new ProductInfo { type = 0, coin = 1000, price = 0.99 });
+            Assert.Equal("$0.99", pack.textButton.text);
+            pack.DisplayData(new ProductInfo { type = 8, price = 3.99 });
+            Assert.Equal(ScriptLocalization.remove_ads + " + " + ScriptLocalization.show_hidden_block, pack.textValue.text);
+            Assert.Equal("$3.99", pack.textButton.text);
         }
         finally
         {
