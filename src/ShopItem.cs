@@ -231,6 +231,11 @@ public class ShopItem : BaseBehaviour
                 Singleton<InAppManager>.Instance.BuyProduct(productInfo);
             }
 
+            if (productType == ProductInfo.ProductType.REMOVE_ADS_VS_SHOW_HIDDEN_BLOCKS)
+            {
+                Singleton<InAppManager>.Instance.BuyProduct(productInfo);
+            }
+
             if (productType == ProductInfo.ProductType.WATCH_VIDEO)
             {
                 // The buy button's watch-video path pays 50 coins per video with no counter.

@@ -61,9 +61,14 @@ public class ServiceTests
             ShopItem pack = UnityEngine.Object.Instantiate(DialogShopPrefab.Instance.shopItemPrefab);
             pack.DisplayData(new ProductInfo { type = 0, coin = 1000, price = 0.99 });
             Assert.Equal("$0.99", pack.textButton.text);
+            pack = UnityEngine.Object.Instantiate(DialogShopPrefab.Instance.shopItemPrefab);
             pack.DisplayData(new ProductInfo { type = 8, price = 3.99 });
             Assert.Equal(ScriptLocalization.remove_ads + " + " + ScriptLocalization.show_hidden_block, pack.textValue.text);
             Assert.Equal("$3.99", pack.textButton.text);
+            Toast.Close();
+            Loop.Step();
+            Svc.Click(pack.btnBuy.gameObject);
+            Assert.Equal(ScriptLocalization.buy_iap_fail, Svc.ToastText());
         }
         finally
         {
