@@ -37,14 +37,14 @@ public class BrickBreak : BaseBrick {
 				} else if (i % numPath == 2) {
 					v = new Vector2 (0, AppUtils.RandomInt (17, 20));
 				}
-				BreakPath bp = Instantiate (breakPathPrefab, transform.parent) as BreakPath;
+				BreakPath bp = Instantiate (breakPathPrefab, transform.parent);
 				// 24/100 scales each piece to 0.24 of its prefab size.
 				bp.transform.localScale = Vector2.one * (24.0f / 100);
 				bp.transform.eulerAngles = new Vector3(0, 0, AppUtils.RandomInt(0, 360));
 				bp.transform.localPosition = transform.localPosition;
 				bp.spriteRenderer.sprite = spriteRenderer.sprite;
 				bp.RunBreak (v);
-				BreakPath bp1 = Instantiate (breakPathPrefab, transform.parent) as BreakPath;
+				BreakPath bp1 = Instantiate (breakPathPrefab, transform.parent);
 				bp1.transform.localScale = Vector2.one * (24.0f / 100);
 				bp1.transform.eulerAngles = new Vector3(0, 0, AppUtils.RandomInt(0, 360));
 				bp1.transform.localPosition = transform.localPosition;
@@ -63,13 +63,13 @@ public class BrickBreak : BaseBrick {
 				} else if (i % numPath == 3) {
 					v = new Vector2 (-2, AppUtils.RandomInt (7, 9));
 				}
-				BreakPath bp = Instantiate (breakPathPrefab, transform.parent) as BreakPath;
+				BreakPath bp = Instantiate (breakPathPrefab, transform.parent);
 				bp.transform.localScale = Vector2.one * (24.0f / 100);
 				bp.transform.eulerAngles = new Vector3(0, 0, AppUtils.RandomInt(0, 360));
 				bp.transform.localPosition = transform.localPosition;
 				bp.spriteRenderer.sprite = spriteRenderer.sprite;
 				bp.RunBreak (v);
-				BreakPath bp1 = Instantiate (breakPathPrefab, transform.parent) as BreakPath;
+				BreakPath bp1 = Instantiate (breakPathPrefab, transform.parent);
 				bp1.transform.localScale = Vector2.one * (24.0f / 100);
 				bp1.transform.eulerAngles = new Vector3(0, 0, AppUtils.RandomInt(0, 360));
 				bp1.transform.localPosition = transform.localPosition;
@@ -92,13 +92,13 @@ public class BrickBreak : BaseBrick {
 					// others.
 					v = new Vector2 (0, AppUtils.RandomInt (11, AppUtils.RandomInt (18, 20)));
 				}
-				BreakPath bp = Instantiate (breakPathPrefab, transform.parent) as BreakPath;
+				BreakPath bp = Instantiate (breakPathPrefab, transform.parent);
 				bp.transform.localScale = Vector2.one * (24.0f / 100);
 				bp.transform.eulerAngles = new Vector3(0, 0, AppUtils.RandomInt(0, 360));
 				bp.transform.localPosition = transform.localPosition;
 				bp.spriteRenderer.sprite = spriteRenderer.sprite;
 				bp.RunBreak (v);
-				BreakPath bp1 = Instantiate (breakPathPrefab, transform.parent) as BreakPath;
+				BreakPath bp1 = Instantiate (breakPathPrefab, transform.parent);
 				bp1.transform.localScale = Vector2.one * (24.0f / 100);
 				bp1.transform.eulerAngles = new Vector3(0, 0, AppUtils.RandomInt(0, 360));
 				bp1.transform.localPosition = transform.localPosition;

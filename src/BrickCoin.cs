@@ -25,7 +25,7 @@ public class BrickCoin : BaseBrick {
 			// Order 6 is held during the half-second fade and then restored to the order read
 			// at Start.
 			spriteRenderer.sortingOrder = 6;
-			CoinUp cup = Instantiate (coinUpPrefab, transform) as CoinUp;
+			CoinUp cup = Instantiate (coinUpPrefab, transform);
 			cup.transform.localScale = Vector3.one * 0.9f;
 			cup.transform.localPosition = Vector3.zero;
 			cup.FlyUp ();

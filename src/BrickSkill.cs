@@ -28,7 +28,7 @@ public class BrickSkill : BaseBrick {
 			}
 			MoveBrick ();
 			spriteRenderer.sprite = disableBlock;
-			Skill skill = Instantiate (skillPrefab, transform) as Skill;
+			Skill skill = Instantiate (skillPrefab, transform);
 			skill.transform.localScale = Vector3.one;
 			skill.transform.localPosition = Vector3.zero;
 			// A BIG brick hit by an already big player gives BULLET instead.
