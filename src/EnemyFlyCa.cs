@@ -59,8 +59,8 @@ public class EnemyFlyCa : Enemy
     {
         if (GameManager.game.state == GameState.PLAY)
         {
-            if (GameManager.game.player.transform.position.x > base.transform.position.x - distanceXToRun &&
-                GameManager.game.player.transform.position.x < base.transform.position.x + distanceXToRun)
+            if (GameManager.game.player.transform.position.x > transform.position.x - distanceXToRun &&
+                GameManager.game.player.transform.position.x < transform.position.x + distanceXToRun)
             {
                 if (!runFly)
                 {
