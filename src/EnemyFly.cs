@@ -52,11 +52,10 @@ public class EnemyFly : Enemy
         // Only the closure's copy changes; this is the index the next leg starts from.
         stepIndex = stepIndex + moveStepDirect;
         float speed = walkVelocity.magnitude;
-        float time = 0;
 
         // Time is distance over speed so every leg moves at walkVelocity's magnitude, e.g. 6 units
         // at speed 3 takes 2 s. A zero walkVelocity divides by zero.
-        time = (currentStep.transform.position - nextStep.transform.position).magnitude / speed;
+        float time = (currentStep.transform.position - nextStep.transform.position).magnitude / speed;
 
         tween = transform.DOMove(nextStep.transform.position, time).OnComplete(() => {
             MoveToStep(stepIndex);

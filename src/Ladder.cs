@@ -126,10 +126,9 @@ public class Ladder : BaseBehaviour
                 }
                 ladderOb.transform.position += velocity * Time.deltaTime;
 
-                var screen = GetScreenPos();
                 // Destroyed once the platform drops below the bottom of the screen, but not while
                 // the player rides it: the player is then a child of ladderOb and dies by falling.
-                if (screen.y < 0 && !IsPlayerIn())
+                if (GetScreenPos().y < 0 && !IsPlayerIn())
                 {
                     Destroy(gameObject);
                 }
