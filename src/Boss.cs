@@ -49,17 +49,17 @@ public class Boss : Enemy {
 		} else if (stepIndex == 0) {
 			moveStepDirect = 1;
 		}
-		GameObject s1 = moveSteps [stepIndex];
-		GameObject s2 = moveSteps [stepIndex + moveStepDirect];
+		GameObject fromStep = moveSteps [stepIndex];
+		GameObject toStep = moveSteps [stepIndex + moveStepDirect];
 		stepIndex += moveStepDirect;
 
 		float speed = walkVelocity.magnitude;
 		// Duration is distance over walk speed; 6 units apart at speed 3 takes 2 seconds.
-		float duration = (s1.transform.position - s2.transform.position).magnitude/speed;
-		tween = transform.DOMove (s2.transform.position, duration).OnComplete(()=> {
+		float duration = (fromStep.transform.position - toStep.transform.position).magnitude/speed;
+		tween = transform.DOMove (toStep.transform.position, duration).OnComplete(()=> {
 			MoveToStep (stepIndex);
 		});
-		direct = s2.transform.position.x > s1.transform.position.x ? 1 : -1;
+		direct = toStep.transform.position.x > fromStep.transform.position.x ? 1 : -1;
 		transform.localScale = new Vector2(direct, 1)*normalScale;
 	}
 

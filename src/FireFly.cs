@@ -41,8 +41,8 @@ public class FireFly : BaseBehaviour
             moveStepDirect = 1;
         }
 
-        GameObject a = moveSteps[stepIndex];
-        GameObject b = moveSteps[stepIndex + moveStepDirect];
+        GameObject fromStep = moveSteps[stepIndex];
+        GameObject toStep = moveSteps[stepIndex + moveStepDirect];
         // stepIndex is a copy captured by the completion callback, which continues the loop from
         // there.
         stepIndex += moveStepDirect;
@@ -50,13 +50,13 @@ public class FireFly : BaseBehaviour
         float speed = velocity.magnitude;
         // Time is distance divided by the velocity magnitude, e.g. 5.66 units at (2,2) gives about
         // 2 seconds.
-        float time = (a.transform.position - b.transform.position).magnitude / speed;
-        tween = transform.DOMove(b.transform.position, time).OnComplete(()=>
+        float time = (fromStep.transform.position - toStep.transform.position).magnitude / speed;
+        tween = transform.DOMove(toStep.transform.position, time).OnComplete(()=>
         {
             MoveToStep(stepIndex);
         });
         // Flips vertically to face up or down along the current leg.
-        transform.localScale = new Vector2(1, b.transform.position.y > a.transform.position.y ? 1 : -1) * normalScale;
+        transform.localScale = new Vector2(1, toStep.transform.position.y > fromStep.transform.position.y ? 1 : -1) * normalScale;
     }
 
     void OnTriggerEnter2D(Collider2D collision)
