@@ -39,8 +39,8 @@ public class ISManager : Singleton<ISManager>
 		// Preloading right after init lets the first Show calls find a ready ad.
 		MobileAds.Initialize(dataId);
 
-		Singleton<ISManager>.Instance.LoadInterstitial ();
-		Singleton<ISManager>.Instance.LoadVideoReward ();
+		Instance.LoadInterstitial ();
+		Instance.LoadVideoReward ();
 	}
 
 	public void ShowBanner(AdPosition adPos = AdPosition.Bottom)
