@@ -49,7 +49,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioLevelStart", new Parameter[]
         {
-            new Parameter("Level", (long)level)
+            new Parameter("Level", level)
         });
         GAManager.LogLevelStart(level);
     }
@@ -62,7 +62,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioLevelFail", new Parameter[]
         {
-            new Parameter("Level", (long)level)
+            new Parameter("Level", level)
         });
         GAManager.LogLevelFail(level);
     }
@@ -75,7 +75,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioLevelComplete", new Parameter[]
         {
-            new Parameter("Level", (long)level)
+            new Parameter("Level", level)
         });
         GAManager.LogLevelComplete(level);
     }
@@ -88,7 +88,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioWatchVideoRevive", new Parameter[]
         {
-            new Parameter("Level", (long)level)
+            new Parameter("Level", level)
         });
         GAManager.LogVideoReward(GAManager.LogVideoRewardView.REVIVE);
     }
@@ -101,7 +101,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioWatchVideoReward", new Parameter[]
         {
-            new Parameter("Complete", (long)complete)
+            new Parameter("Complete", complete)
         });
         GAManager.LogVideoReward(GAManager.LogVideoRewardView.HOME);
     }
@@ -114,7 +114,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioWatchVideoRewardShop", new Parameter[]
         {
-            new Parameter("Complete", (long)complete)
+            new Parameter("Complete", complete)
         });
         GAManager.LogVideoReward(GAManager.LogVideoRewardView.SHOP);
     }
@@ -127,7 +127,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioWatchVideoStartReward", new Parameter[]
         {
-            new Parameter("Complete", (long)complete)
+            new Parameter("Complete", complete)
         });
         GAManager.LogVideoReward(GAManager.LogVideoRewardView.HOME_REWARD);
     }
@@ -140,7 +140,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioWatchVideoLevelCompleteReward", new Parameter[]
         {
-            new Parameter("Complete", (long)complete)
+            new Parameter("Complete", complete)
         });
         GAManager.LogVideoReward(GAManager.LogVideoRewardView.LEVEL_COMPLETE_REWARD);
     }
@@ -153,7 +153,7 @@ public class FirebaseManager
         }
         FirebaseAnalytics.LogEvent("MarioWatchVideoRewardEndGame", new Parameter[]
         {
-            new Parameter("Complete", (long)complete)
+            new Parameter("Complete", complete)
         });
         if (gameover)
         {

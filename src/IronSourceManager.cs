@@ -127,7 +127,7 @@ public class IronSourceManager : Singleton<IronSourceManager>
         }
         if (IronSource.Agent.isInterstitialReady())
         {
-            if ((float)UnityEngine.Random.Range(0, 100) < percentShow)
+            if (UnityEngine.Random.Range(0, 100) < percentShow)
             {
                 IronSource.Agent.showInterstitial();
                 return;
