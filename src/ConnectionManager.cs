@@ -74,9 +74,8 @@ public class ConnectionManager : Singleton<ConnectionManager>
                         object[] attrs = type.GetCustomAttributes(typeof(MessageAttribute), false);
                         foreach (object att in attrs)
                         {
-                            if (att is MessageAttribute)
+                            if (att is MessageAttribute m)
                             {
-                                MessageAttribute m = (MessageAttribute)att;
                                 AppUtils.Log("ConnectionManager: Load Message: " + m.messageName);
                                 if (type.IsSubclassOf(typeof(MessageOut)))
                                 {

@@ -25,9 +25,8 @@ public class EventManager
                     {
                         foreach (object attribute in type.GetCustomAttributes(typeof(EventAttribute), false))
                         {
-                            if (attribute is EventAttribute)
+                            if (attribute is EventAttribute eventAttribute)
                             {
-                                EventAttribute eventAttribute = (EventAttribute)attribute;
                                 // Add throws if two event classes share a message name.
                                 eventMap.Add(eventAttribute.messageName, type);
                             }
