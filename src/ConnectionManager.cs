@@ -155,8 +155,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
             Type type = messageInMap[data.name];
             if (type != null)
             {
-                object obj = JsonConvert.DeserializeObject(data.body.ToString(), type);
-                MessageIn message = (MessageIn)obj;
+                MessageIn message = (MessageIn)JsonConvert.DeserializeObject(data.body.ToString(), type);
                 ReceiverMessage(message);
             }
             else

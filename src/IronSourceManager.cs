@@ -91,18 +91,16 @@ public class IronSourceManager : Singleton<IronSourceManager>
         {
             if (this.isRewardVideo)
             {
-                Action action = this.videoSuccess;
-                if (action != null)
+                if (this.videoSuccess != null)
                 {
-                    action();
+                    this.videoSuccess();
                 }
             }
             else
             {
-                Action action2 = this.videoFail;
-                if (action2 != null)
+                if (this.videoFail != null)
                 {
-                    action2();
+                    this.videoFail();
                 }
             }
         }
@@ -169,10 +167,9 @@ public class IronSourceManager : Singleton<IronSourceManager>
         if (!this.CheckCanShowVideoReward())
         {
             AppUtils.Log("chua load dc video");
-            Action action = this.videoFail;
-            if (action != null)
+            if (this.videoFail != null)
             {
-                action();
+                this.videoFail();
             }
             return;
         }

@@ -122,8 +122,7 @@ public class User
         var userInfoJson = AntiCheatPref.GetString("pref_me");
         if (userInfoJson != null && userInfoJson.Length > 0)
         {
-            User userInfo = (User)JsonConvert.DeserializeObject(userInfoJson, typeof(User));
-            return userInfo;
+            return (User)JsonConvert.DeserializeObject(userInfoJson, typeof(User));
         }
         return null;
     }
