@@ -22,7 +22,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
     public string MESSAGE = "message";
 
     private static Dictionary<string, Type> messageInMap = new Dictionary<string, Type>();
-    private static Dictionary<Type, string> typeByMessageInMap = new Dictionary<Type, string>();
+    private static Dictionary<Type, string> messageOutNameMap = new Dictionary<Type, string>();
     private static Dictionary<string, Type> messageOutMap = new Dictionary<string, Type>();
 
     public static SocketManager socketManager;
@@ -80,7 +80,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
                                 if (type.IsSubclassOf(typeof(MessageOut)))
                                 {
                                     messageOutMap.Add(m.messageName, type);
-                                    typeByMessageInMap.Add(type, m.messageName);
+                                    messageOutNameMap.Add(type, m.messageName);
                                 }
                                 else if (type.IsSubclassOf(typeof(MessageIn)))
                                 {
@@ -184,7 +184,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
         try
         {
             AppUtils.Log("messageOut.GetType()=" + messageOut.GetType());
-            string messageName = typeByMessageInMap[messageOut.GetType()];
+            string messageName = messageOutNameMap[messageOut.GetType()];
             MessageData data = new MessageData(messageName, messageOut);
             socket.Emit("msg", JsonConvert.SerializeObject(data));
             AppUtils.Log("ConnectionManager: Send message: " + messageName + " | " + JsonConvert.SerializeObject(messageOut));
