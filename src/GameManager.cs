@@ -55,13 +55,13 @@ public class GameManager
     /// </summary>
     public static int GetTotalStar()
     {
-        int i = 0;
+        int totalStar = 0;
         int lastLevelUnlock = GameManager.GetLastLevelUnlock();
-        for (int j = 1; j <= lastLevelUnlock; j++)
+        for (int i = 1; i <= lastLevelUnlock; i++)
         {
-            i += GetNumStar(j);
+            totalStar += GetNumStar(i);
         }
-        return i;
+        return totalStar;
     }
 
     public static void UpdateNumStar(int level, int numStar)
