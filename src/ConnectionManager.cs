@@ -22,7 +22,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
     public string MESSAGE = "message";
 
     private static Dictionary<string, Type> messageInMap = new Dictionary<string, Type>();
-    private static Dictionary<Type, string> typeByMessageInMap = new Dictionary<Type, string>();
+    private static Dictionary<Type, string> messageOutNameMap = new Dictionary<Type, string>();
     private static Dictionary<string, Type> messageOutMap = new Dictionary<string, Type>();
 
     public static SocketManager socketManager;
@@ -74,14 +74,13 @@ public class ConnectionManager : Singleton<ConnectionManager>
                         object[] attrs = type.GetCustomAttributes(typeof(MessageAttribute), false);
                         foreach (object att in attrs)
                         {
-                            if (att is MessageAttribute)
+                            if (att is MessageAttribute m)
                             {
-                                MessageAttribute m = (MessageAttribute)att;
                                 AppUtils.Log("ConnectionManager: Load Message: " + m.messageName);
                                 if (type.IsSubclassOf(typeof(MessageOut)))
                                 {
                                     messageOutMap.Add(m.messageName, type);
-                                    typeByMessageInMap.Add(type, m.messageName);
+                                    messageOutNameMap.Add(type, m.messageName);
                                 }
                                 else if (type.IsSubclassOf(typeof(MessageIn)))
                                 {
@@ -156,8 +155,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
             Type type = messageInMap[data.name];
             if (type != null)
             {
-                object obj = JsonConvert.DeserializeObject(data.body.ToString(), type);
-                MessageIn message = (MessageIn)obj;
+                MessageIn message = (MessageIn)JsonConvert.DeserializeObject(data.body.ToString(), type);
                 ReceiverMessage(message);
             }
             else
@@ -186,7 +184,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
         try
         {
             AppUtils.Log("messageOut.GetType()=" + messageOut.GetType());
-            string messageName = typeByMessageInMap[messageOut.GetType()];
+            string messageName = messageOutNameMap[messageOut.GetType()];
             MessageData data = new MessageData(messageName, messageOut);
             socket.Emit("msg", JsonConvert.SerializeObject(data));
             AppUtils.Log("ConnectionManager: Send message: " + messageName + " | " + JsonConvert.SerializeObject(messageOut));
