@@ -1,110 +1,76 @@
+using I2.Loc;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using I2.Loc;
 
+/// <summary>
+/// Settings dialog toggling sound and music, with button sprites mirroring the stored state.
+/// Volume, language, rate us and more games are in DialogSettingPrefab.VolumeLanguageAndLinks.cs.
+/// </summary>
+[Prefab(name = "Prefabs/DialogSetting", siblingIndex = 100)]
 public partial class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSettingPrefab>
 {
-    public Button btnVolume;
-    public Button btnLanguage;
-    public Button btnRateUs;
-    public Button btnMoreGame;
-    public Transform toggleVolumeCheckmark;
-    public Transform handVolumeOn;
-    public Transform handVolumeOff;
-    public Text textLanguage;
-    /// <summary>
-    /// x = 25 is the on position of each toggle; -25 is used for off.
-    /// </summary>
-    Vector3 posCheckmarkOn = new Vector3(25, 0);
+    public Button btnClose;
+    public Button btnSound;
+    public Button btnMusic;
 
-    /// <summary>
-    /// Only the on state is applied here; when a setting is off, the prefab's own layout is left as
-    /// it is.
-    /// Prepare in DialogSettingPrefab.2.cs calls it.
-    /// </summary>
-    void PrepareVolumeAndLanguage()
+    protected override void Prepare()
     {
-        // Volume counts as on only when it equals exactly 1.
-        if (AppUtils.GetVolume() == 1)
+        // Sprites are set on every show because the state may have changed since the last one.
+        btnSound.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnSound() ? "Images/bt-sound-on" : "Images/bt-sound-off");
+        btnMusic.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnMusic() ? "Images/bt-music-on" : "Images/bt-music-off");
+        PrepareVolumeAndLanguage();
+    }
+
+    protected override void Init()
+    {
+        btnClose.onClick.AddListener(OnCloseClick);
+
+        btnSound.onClick.AddListener(() =>
         {
-            toggleVolumeCheckmark.localPosition = posCheckmarkOn;
-            handVolumeOn.gameObject.SetActive(true);
-            handVolumeOff.gameObject.SetActive(false);
-        }
-        ChangeLanguageText(LocalizationManager.CurrentLanguage);
+            // Toggle first, then read back, so the sprite reflects the value SoundManager actually
+            // stored.
+            SoundManager.SetOnSound(!SoundManager.IsOnSound());
+            btnSound.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnSound() ? "Images/bt-sound-on" : "Images/bt-sound-off");
+        });
+
+        btnMusic.onClick.AddListener(() =>
+        {
+            SoundManager.SetOnMusic(!SoundManager.IsOnMusic());
+            btnMusic.GetComponent<Image>().sprite = Resources.Load<Sprite>(SoundManager.IsOnMusic() ? "Images/bt-music-on" : "Images/bt-music-off");
+        });
+
+        InitVolumeLanguageAndLinks();
     }
 
     /// <summary>
-    /// Wires the volume, language, rate-us and more-games buttons; Init in DialogSettingPrefab.2.cs calls it.
+    /// Nothing in this class starts this coroutine; closing goes through OnCloseClick.
     /// </summary>
-    void InitVolumeLanguageAndLinks()
+    IEnumerator DelayToclose()
     {
-        btnRateUs.onClick.AddListener(OnRate);
-        btnMoreGame.onClick.AddListener(OnMore);
-        btnLanguage.onClick.AddListener(OnLanguage);
-        btnVolume.onClick.AddListener(OnVolumeClick);
+        yield return new WaitForSeconds(1.5f);
+        Toast.Close();
+
+        if (data.callbackAction != null)
+            data.callbackAction(0);
+
+        Close();
     }
 
-    void OnRate()
+    private void OnCloseClick()
     {
-        // Store URI built from the app's bundle identifier.
-        Application.OpenURL("market://details?id=" + Application.identifier);
+        // The settings dialog always reports 0, since there is no cancel outcome.
+        if (data.callbackAction != null)
+            data.callbackAction(0);
+
+        Close();
     }
 
-    void OnMore()
+    void Update()
     {
-
-    }
-
-    void OnVolumeClick()
-    {
-        // Any volume other than 1 counts as off, and a click then sets it to 1.
-        if (AppUtils.GetVolume() == 1)
+        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Menu))
         {
-            toggleVolumeCheckmark.localPosition = new Vector3(-25, 0);
-            handVolumeOn.gameObject.SetActive(false);
-            handVolumeOff.gameObject.SetActive(true);
-
-            AppUtils.SetVolume(0);
-        }
-        else
-        {
-            toggleVolumeCheckmark.localPosition = posCheckmarkOn;
-            handVolumeOn.gameObject.SetActive(true);
-            handVolumeOff.gameObject.SetActive(false);
-
-            AppUtils.SetVolume(1);
-        }
-    }
-
-    void OnLanguage()
-    {
-        // Toggles only between EN and VN; any other current language switches to EN.
-        if (LocalizationManager.CurrentLanguage == LanguageCode.EN)
-        {
-            LocalizationManager.CurrentLanguage = LanguageCode.VN;
-        }
-        else 
-        {
-            LocalizationManager.CurrentLanguage = LanguageCode.EN;
-        }
-        // Persists the choice under the "LanguageCode" key.
-        AntiCheatPref.SetString("LanguageCode", LocalizationManager.CurrentLanguage);
-        ChangeLanguageText(LocalizationManager.CurrentLanguage);
-    }
-
-    /// <summary>
-    /// Any code other than EN is labelled Vietnamese.
-    /// </summary>
-    void ChangeLanguageText(string lang)
-    {
-        if (lang == LanguageCode.EN)
-        {
-            textLanguage.text = "English";
-        }
-        else
-        {
-            textLanguage.text = "Tiếng Việt";
+            OnCloseClick();
         }
     }
 }
