@@ -19,18 +19,18 @@ public class TimeCountDown : MonoBehaviour
 
 	bool countDownTo1 = false;
 
-	Text text1;
+	Text label;
 
 	void Awake()
 	{
-		text1 = GetComponent<Text>();
+		label = GetComponent<Text>();
 	}
 
 	public void SetText(string text)
 	{
-		if (text1 != null)
+		if (label != null)
 		{
-			text1.text = text;
+			label.text = text;
 		}
 	}
 
@@ -39,9 +39,9 @@ public class TimeCountDown : MonoBehaviour
 		mode = RUN_UP;
 		// Uses wall-clock whole seconds, so counting up ignores Time.timeScale.
 		time_start = AppUtils.CurrentTimeMiliseconds() / 1000;
-		if (text1 != null)
+		if (label != null)
 		{
-			text1.text = AppUtils.FormatTime(0);
+			label.text = AppUtils.FormatTime(0);
 		}
 		running = true;
 	}
@@ -67,9 +67,9 @@ public class TimeCountDown : MonoBehaviour
 
 			float timeCount = curTime - time_start;
 
-			if (text1 != null)
+			if (label != null)
 			{
-				text1.text = ((int) timeCount).ToString();
+				label.text = ((int) timeCount).ToString();
 			}
 		}
 		else 
@@ -88,11 +88,11 @@ public class TimeCountDown : MonoBehaviour
 					finishAction();
 				}
 			}
-			else if (text1 != null)
+			else if (label != null)
 			{
 				// Truncation shows 2.7 as "2"; with countDownTo1 it shows "3", so the final second
 				// reads 1 instead of 0.
-				text1.text = ((int) timeRemain + (countDownTo1 ? 1 : 0)).ToString();
+				label.text = ((int) timeRemain + (countDownTo1 ? 1 : 0)).ToString();
 			}
 		}
     }
