@@ -83,7 +83,7 @@ public class DialogGameOverPrefab : BaseDialog<DialogGameOver, DialogGameOverPre
         AdsManager.ShowInterstitial();
         if(data.callbackAction != null)
         {
-            data.callbackAction(0);
+            data.callbackAction(DialogGameOver.ACTION_RESTART);
         }
         Close();
     }

@@ -52,7 +52,7 @@ public class DialogGamePausePrefab : BaseDialog<DialogGamePause, DialogGamePause
     {
         if(data.callbackAction != null)
         {
-            data.callbackAction(0);
+            data.callbackAction(DialogGamePause.ACTION_RESUME);
         }
         Close();
     }
@@ -62,7 +62,7 @@ public class DialogGamePausePrefab : BaseDialog<DialogGamePause, DialogGamePause
         AdsManager.ShowInterstitial();
         if(data.callbackAction != null)
         {
-            data.callbackAction(1);
+            data.callbackAction(DialogGamePause.ACTION_RESTART);
         }
         Close();
     }

@@ -101,7 +101,7 @@ public class DialogHomeRewardPrefab : BaseDialog<DialogHomeReward, DialogHomeRew
             // Reports 0 after a claimed reward; declining reports 1.
             if (data.callbackAction != null)
             {
-                data.callbackAction(0);
+                data.callbackAction(DialogHomeReward.ACTION_CLAIM);
             }
             Close();
         }, 
@@ -115,7 +115,7 @@ public class DialogHomeRewardPrefab : BaseDialog<DialogHomeReward, DialogHomeRew
     {
 		if (data.callbackAction != null)
 		{
-			data.callbackAction(1);
+			data.callbackAction(DialogHomeReward.ACTION_CANCEL);
 		}
 		Close();
     }

@@ -165,7 +165,7 @@ public partial class DialogLevelCompletePrefab : BaseDialog<DialogLevelComplete,
         AdsManager.ShowInterstitial();
         if(data.callbackAction != null)
         {
-            data.callbackAction(0);
+            data.callbackAction(DialogLevelComplete.ACTION_RESTART);
         }
         Close();
     }
@@ -182,7 +182,7 @@ public partial class DialogLevelCompletePrefab : BaseDialog<DialogLevelComplete,
         if(data.callbackAction != null)
         {
             // Next level reports 2, restart reports 0.
-            data.callbackAction(2);
+            data.callbackAction(DialogLevelComplete.ACTION_NEXT_LEVEL);
         }
         Close();
     }

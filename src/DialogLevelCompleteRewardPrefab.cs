@@ -120,7 +120,7 @@ public class DialogLevelCompleteRewardPrefab : BaseDialog<DialogLevelCompleteRew
         yield return new WaitForSeconds(2.5f);
         if (data.callbackAction != null)
         {
-            data.callbackAction(0);
+            data.callbackAction(DialogLevelCompleteReward.ACTION_CLAIM);
         }
         Close();
     }
@@ -129,7 +129,7 @@ public class DialogLevelCompleteRewardPrefab : BaseDialog<DialogLevelCompleteRew
     {
 		if (data.callbackAction != null)
 		{
-			data.callbackAction(1);
+			data.callbackAction(DialogLevelCompleteReward.ACTION_CANCEL);
 		}
 		Close();
     }

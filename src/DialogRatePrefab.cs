@@ -57,7 +57,7 @@ public class DialogRatePrefab : BaseDialog<DialogRate, DialogRatePrefab>
 
         // Callback code 0 means the player rated; 1 means cancelled.
         if (data.callbackAction != null)
-            data.callbackAction(0);
+            data.callbackAction(DialogRate.ACTION_RATE);
 
         Close();
     }
@@ -65,7 +65,7 @@ public class DialogRatePrefab : BaseDialog<DialogRate, DialogRatePrefab>
     private void OnCancelClick()
     {
         if (data.callbackAction != null)
-            data.callbackAction(1);
+            data.callbackAction(DialogRate.ACTION_CANCEL);
 
         Close();
     }

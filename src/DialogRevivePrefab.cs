@@ -31,7 +31,7 @@ public class DialogRevivePrefab : BaseDialog<DialogRevive, DialogRevivePrefab>
         timeCountDown.RunDown(10, () =>
         {
             if (data.callbackAction != null)
-                data.callbackAction(1);
+                data.callbackAction(DialogRevive.ACTION_CANCEL);
 
             Close();
         });
@@ -48,7 +48,7 @@ public class DialogRevivePrefab : BaseDialog<DialogRevive, DialogRevivePrefab>
         AdsManager.ShowVideoReward(() =>
         {
             if (data.callbackAction != null)
-                data.callbackAction(2);
+                data.callbackAction(DialogRevive.ACTION_REVIVE_COMPLETE);
 
             Close();
         }, () =>
@@ -62,7 +62,7 @@ public class DialogRevivePrefab : BaseDialog<DialogRevive, DialogRevivePrefab>
     private void OnCancelClick()
     {
         if (data.callbackAction != null)
-            data.callbackAction(1);
+            data.callbackAction(DialogRevive.ACTION_CANCEL);
 
         Close();
     }

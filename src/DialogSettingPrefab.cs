@@ -52,7 +52,7 @@ public partial class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSetti
         Toast.Close();
 
         if (data.callbackAction != null)
-            data.callbackAction(0);
+            data.callbackAction(DialogSetting.ACTION_CLOSE);
 
         Close();
     }
@@ -61,7 +61,7 @@ public partial class DialogSettingPrefab : BaseDialog<DialogSetting, DialogSetti
     {
         // The settings dialog always reports 0, since there is no cancel outcome.
         if (data.callbackAction != null)
-            data.callbackAction(0);
+            data.callbackAction(DialogSetting.ACTION_CLOSE);
 
         Close();
     }

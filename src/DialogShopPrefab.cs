@@ -45,7 +45,7 @@ public class DialogShopPrefab : BaseDialog<DialogShop, DialogShopPrefab>
         Toast.Close();
 
         if (data.callbackAction != null)
-            data.callbackAction(0);
+            data.callbackAction(DialogShop.ACTION_CLOSE);
 
         Close();
     }
