@@ -132,12 +132,12 @@ public class GameScene : BaseScene
         {
             AdsManager.HideBanner();
             // Action 0 resumes, 1 restarts from the start; any other value leaves the game paused.
-            if (action == 0)
+            if (action == DialogGamePause.ACTION_RESUME)
             {
                 ResumeGame();
                 CheckPlayerStateWhenResumeGame();
             }
-            else if (action == 1)
+            else if (action == DialogGamePause.ACTION_RESTART)
             {
                 RestartGame(false);
             }
@@ -431,11 +431,11 @@ public class GameScene : BaseScene
 
         System.Action<int?> handleLevelCompleteAction = action =>
         {
-            if (action == 0)
+            if (action == DialogLevelComplete.ACTION_RESTART)
             {
                 RestartGame(false);
             }
-            else if (action == 2)
+            else if (action == DialogLevelComplete.ACTION_NEXT_LEVEL)
             {
                 // Level 80 returns to level select instead of loading a next level.
                 if (level == 80)
@@ -496,7 +496,7 @@ public class GameScene : BaseScene
             {
                 // 2 means the video revive was taken, 1 means declined; declining then shows the
                 // normal game-over dialog.
-                if (reviveAction == 2)
+                if (reviveAction == DialogRevive.ACTION_REVIVE_COMPLETE)
                 {
                     numUseRevive++;
                     FirebaseManager.WatchVideoRevive(level);
@@ -505,11 +505,11 @@ public class GameScene : BaseScene
                     playerLoading.SetRunning(true);
                     StartCoroutine(DelayToRevive());
                 }
-                else if (reviveAction == 1)
+                else if (reviveAction == DialogRevive.ACTION_CANCEL)
                 {
                     new DialogGameOver(isTimeout, action =>
                     {
-                        if (action == 0)
+                        if (action == DialogGameOver.ACTION_RESTART)
                         {
                             RestartGame(false);
                         }
@@ -521,7 +521,7 @@ public class GameScene : BaseScene
         {
             new DialogGameOver(isTimeout, action =>
             {
-                if (action == 0)
+                if (action == DialogGameOver.ACTION_RESTART)
                 {
                     RestartGame(false);
                 }

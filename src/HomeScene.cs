@@ -143,7 +143,7 @@ public class HomeScene : BaseScene
                 isShowDialog = false;
                 switch (action)
                 {
-                    case 0:
+                    case DialogConfirm.ACTION_OK:
                         Application.Quit();
                         break;
                     default:
