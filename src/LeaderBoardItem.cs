@@ -49,11 +49,11 @@ public class LeaderBoardItem : BaseBehaviour
             imgFlag.sprite = Resources.Load<Sprite>("Images/Flag/" + itemInfo.countryCode);
         }
 
-        viewCoin.SetActive(rankType == 0);
-        viewDestroyedBlock.gameObject.SetActive(rankType == 1);
-        viewKilledEnemy.gameObject.SetActive(rankType == 2);
-        viewTotalScore.gameObject.SetActive(rankType == 3);
-        viewTotalStar.gameObject.SetActive(rankType == 4);
+        viewCoin.SetActive(rankType == DialogLeaderBoardPrefab.LeaderBoardType.TYPE_COIN);
+        viewDestroyedBlock.gameObject.SetActive(rankType == DialogLeaderBoardPrefab.LeaderBoardType.TYPE_DESTROYED_BLOCK);
+        viewKilledEnemy.gameObject.SetActive(rankType == DialogLeaderBoardPrefab.LeaderBoardType.TYPE_KILLED_ENEMY);
+        viewTotalScore.gameObject.SetActive(rankType == DialogLeaderBoardPrefab.LeaderBoardType.TYPE_TOTAL_SCORE);
+        viewTotalStar.gameObject.SetActive(rankType == DialogLeaderBoardPrefab.LeaderBoardType.TYPE_TOTAL_STAR);
 
         // The local player's row turns green; itemInfo.playerId must be non-null here.
         if (GameManager.me.playerId != null && itemInfo.playerId.Equals(GameManager.me.playerId))
