@@ -440,7 +440,7 @@ public class GameScene : BaseScene
                 // Level 80 returns to level select instead of loading a next level.
                 if (level == 80)
                 {
-                    Singleton<MySceneManager>.Instance.ChangeScene(EScene.SELECT_LEVEL);
+                    MySceneManager.Instance.ChangeScene(EScene.SELECT_LEVEL);
                     return;
                 }
                 GameManager.selectedLevel = GameManager.GetNextLevel(level);
@@ -573,7 +573,7 @@ public class GameScene : BaseScene
             MoveCamera();
         }
 
-        if (!Singleton<DialogService>.Instance.ShowingDialog() && state == GameState.PLAY)
+        if (!DialogService.Instance.ShowingDialog() && state == GameState.PLAY)
         {
             if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Menu))
             {

@@ -34,7 +34,7 @@ public class HomeScene : BaseScene
 
         btnPlay.onClick.AddListener(delegate
         {
-            Singleton<MySceneManager>.Instance.ChangeScene(EScene.SELECT_LEVEL);
+            MySceneManager.Instance.ChangeScene(EScene.SELECT_LEVEL);
         });
 
         btnAddCoin.onClick.AddListener(() =>
