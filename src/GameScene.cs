@@ -321,8 +321,7 @@ public class GameScene : BaseScene
             {
                 if (obBrick.GetComponent<BrickCoin>() != null)
                 {
-                    BrickCoin brickCoin = obBrick.GetComponent<BrickCoin>();
-                    numCoin += brickCoin.numCoin;
+                    numCoin += obBrick.GetComponent<BrickCoin>().numCoin;
                 }
             }
         }

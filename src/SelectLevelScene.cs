@@ -43,8 +43,7 @@ public class SelectLevelScene : BaseScene
                 isShowShop = false;
             }).Show();
         });
-        int lastLevel = GameManager.GetLastLevelPlay();
-        currentPage = 1 + ((lastLevel - 1) / numLevelEachPage);
+        currentPage = 1 + ((GameManager.GetLastLevelPlay() - 1) / numLevelEachPage);
 
         LoadGridLevel(currentPage);
         AdsManager.HideBanner();

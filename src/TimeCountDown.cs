@@ -63,9 +63,7 @@ public class TimeCountDown : MonoBehaviour
 
 		if (mode == RUN_UP)
 		{
-			long curTime = AppUtils.CurrentTimeMiliseconds() / 1000;
-
-			float timeCount = curTime - time_start;
+			float timeCount = AppUtils.CurrentTimeMiliseconds() / 1000 - time_start;
 
 			if (label != null)
 			{
@@ -104,9 +102,7 @@ public class TimeCountDown : MonoBehaviour
 	{
 		if (mode == RUN_UP)
 		{
-			long curTime = AppUtils.CurrentTimeMiliseconds() / 1000;
-
-			return curTime - time_start;
+			return AppUtils.CurrentTimeMiliseconds() / 1000 - time_start;
 		}
 
 		return timeRemain;
