@@ -69,7 +69,7 @@ public class HomeScene : BaseScene
             AdsManager.ShowVideoReward(() =>
             {
                 GameManager.me.UpdateCoin(50);
-                new Toast(AppUtils.I2Format(ScriptLocalization.get_coin_from_video_reward, new object[] { 50 }), 0f).Show();
+                new Toast(AppUtils.I2Format(ScriptLocalization.get_coin_from_video_reward, 50), 0f).Show();
                 FirebaseManager.WatchVideoRewardHome(1);
             }, () =>
             {
