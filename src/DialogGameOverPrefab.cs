@@ -51,7 +51,7 @@ public class DialogGameOverPrefab : BaseDialog<DialogGameOver, DialogGameOverPre
 		{
             btnWatchVideo.GetComponent<BaseButton>().SetEnable(false);
 			// The end-game video reward is a flat 60 coins here, and the toast shows the same 60.
-			GameManager.me.UpdateCoin(60L);
+			GameManager.me.UpdateCoin(60);
 			new Toast(AppUtils.I2Format(ScriptLocalization.get_coin_from_video_reward, 60), 2).Show();
             FirebaseManager.WatchVideoRewardEndGame(1, true);
 		}, 
