@@ -34,7 +34,7 @@ public class HomeScene : BaseScene
 
         btnPlay.onClick.AddListener(delegate
         {
-            Singleton<MySceneManager>.Instance.ChangeScene(EScene.SELECT_LEVEL);
+            MySceneManager.Instance.ChangeScene(EScene.SELECT_LEVEL);
         });
 
         btnAddCoin.onClick.AddListener(() =>
@@ -69,7 +69,7 @@ public class HomeScene : BaseScene
             AdsManager.ShowVideoReward(() =>
             {
                 GameManager.me.UpdateCoin(50);
-                new Toast(AppUtils.I2Format(ScriptLocalization.get_coin_from_video_reward, new object[] { 50 }), 0f).Show();
+                new Toast(AppUtils.I2Format(ScriptLocalization.get_coin_from_video_reward, 50), 0f).Show();
                 FirebaseManager.WatchVideoRewardHome(1);
             }, () =>
             {
@@ -143,7 +143,7 @@ public class HomeScene : BaseScene
                 isShowDialog = false;
                 switch (action)
                 {
-                    case 0:
+                    case DialogConfirm.ACTION_OK:
                         Application.Quit();
                         break;
                     default:
